@@ -1,0 +1,8 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace DRAVATRO.Areas.ControllerSection.Models
+{
+    public class TranscriptModel
+    {
+    }
+}
