@@ -7,7 +7,6 @@ namespace DRAVATRO.Controllers
     using DRAVATRO.Areas.Myprofile.Models;
     using IUMS.Filter;
     using IUMS.Manager;
-    using DRAVATRO.Areas.Reports.Models;
     using System.Data.SqlClient;
     using System.Web.UI;
     using System.Web.UI.WebControls;
@@ -72,9 +71,9 @@ namespace DRAVATRO.Controllers
 				
 			}else{
 			
-			DeptHeadModel viewMyCourse = db.Database.SqlQuery<DeptHeadModel>("SELECT COUNT(ID) AS TOTAL_SUBJECT FROM MASTER_SECTION_COURSE WHERE MAIN_TEACHER=@username OR SUB_TEACHER=@username OR SUB_TEACHER_2=@username", new SqlParameter("@username", username)).FirstOrDefault();
+			DeptHeadModel viewMyCourse = db.Database.SqlQuery<DeptHeadModel>("SELECT COUNT(ID) AS TOTAL_SUBJECT FROM MASTER_SECTION_COURSE WHERE MAIN_TEACHER={0} OR SUB_TEACHER={0} OR SUB_TEACHER_2={0}", username).FirstOrDefault();
             int total_subject = viewMyCourse.TOTAL_SUBJECT;
-			int pending = db.Database.SqlQuery<DeptHeadModel>("SELECT T3.COURSE_CODE FROM MASTER_SECTION_COURSE T1 INNER JOIN MASTER_COURSE T2 ON T1.COURSE_CODE=T2.COURSE_CODE AND T1.YEAR=T2.YEAR INNER JOIN ACA_SEMESTER_STD_COURSE T3 ON T1.COURSE_CODE=T3.COURSE_CODE AND T2.SEMESTER_ID=T3.SEMESTER_ID AND T1.YEAR=T3.YEAR WHERE  (T1.MAIN_TEACHER=@username OR T1.SUB_TEACHER=@username OR T1.SUB_TEACHER_2=@username) AND T3.IS_FINAL=2 GROUP BY T3.COURSE_CODE", new SqlParameter("@username", username)).ToList().Count();
+			int pending = db.Database.SqlQuery<DeptHeadModel>("SELECT T3.COURSE_CODE FROM MASTER_SECTION_COURSE T1 INNER JOIN MASTER_COURSE T2 ON T1.COURSE_CODE=T2.COURSE_CODE AND T1.YEAR=T2.YEAR INNER JOIN ACA_SEMESTER_STD_COURSE T3 ON T1.COURSE_CODE=T3.COURSE_CODE AND T2.SEMESTER_ID=T3.SEMESTER_ID AND T1.YEAR=T3.YEAR WHERE  (T1.MAIN_TEACHER={0} OR T1.SUB_TEACHER={0} OR T1.SUB_TEACHER_2={0}) AND T3.IS_FINAL=2 GROUP BY T3.COURSE_CODE", username).ToList().Count();
         
             int rate = 0;
             if (total_subject > 0)

@@ -1,4 +1,4 @@
-using ZENNODEX.Entities; 
+using IUMS.Entities; 
 using System.Web.Mvc;
 
 namespace DRAVATRO.Controllers

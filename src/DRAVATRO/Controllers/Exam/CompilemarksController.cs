@@ -6,7 +6,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Data;
-using IUMS.Log;
 using DRAVATRO.Models;
 using PagedList;
 

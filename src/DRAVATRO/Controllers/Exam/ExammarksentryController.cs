@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using ZENNODEX.Entities;
+using IUMS.Entities;
 using DRAVATRO.Library;
 using System.IO;
 using Microsoft.Office.Interop.Excel;
@@ -15,7 +15,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using DRAVATRO.Models;
 using PagedList;
-using ZENNODEX.Filter;
+using IUMS.Filter;
 using Rotativa;
 using DRAVATRO.Models.Exam;
 
@@ -25,7 +25,7 @@ namespace DRAVATRO.Controllers.Exam
     [UserAuthenticationFilter]
     public class ExammarksentryController : Controller
     {
-        private ZENNODEX.Entities.Entities db = new ZENNODEX.Entities.Entities();
+        private IUMS.Entities.Entities db = new IUMS.Entities.Entities();
 
         // GET: ExammarksentryController
         public ActionResult Index(int? i)

@@ -1,7 +1,7 @@
 using DRAVATRO.Models.Reports;
-using ZENNODEX.Entities;
-using ZENNODEX.Filter;
-using ZENNODEX.Manager;
+using IUMS.Entities;
+using IUMS.Filter;
+using IUMS.Manager;
 using QRCoder;
 using System;
 using System.Collections;

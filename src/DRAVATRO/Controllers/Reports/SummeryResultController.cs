@@ -1,15 +1,14 @@
-using ZENNODEX.Entities;
+using IUMS.Entities;
 using System;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using ZENNODEX.Manager;
+using IUMS.Manager;
 using System.Data.Entity;
-using DRAVATRO.ViewModel;
+using DRAVATRO.Areas.ControllerSection.Models;
 using System.Data.Entity.Infrastructure;
-using ZENNODEX.Filter;
+using IUMS.Filter;
 using System.Data;
-using ZENNODEX.Includes;
 using DRAVATRO.Models.Reports;
 
 namespace DRAVATRO.Controllers.Reports

@@ -14,6 +14,7 @@ using System.Linq.Expressions;
 using IUMS.Filter;
 using System.Collections;
 using System.Collections.Generic;
+using DRAVATRO.Areas.ControllerSection.Models;
 
 namespace DRAVATRO.Controllers.Reports
 {

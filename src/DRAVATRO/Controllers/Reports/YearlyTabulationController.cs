@@ -4,18 +4,19 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
-using ZENNODEX.Entities;
+using IUMS.Entities;
 using System.Data.Entity.Validation;
 using System.Data.Entity;
-using ZENNODEX.Filter;
+using IUMS.Filter;
 using DRAVATRO.Models.Reports;
+using DRAVATRO.Areas.ControllerSection.Models;
 
 namespace DRAVATRO.Controllers.Reports
 {
     [UserAuthenticationFilter]
     public class YearlyTabulationController : Controller
     {
-        ZENNODEX.Entities.Entities db = new ZENNODEX.Entities.Entities();
+        IUMS.Entities.Entities db = new IUMS.Entities.Entities();
 
         public ActionResult Index()
         {

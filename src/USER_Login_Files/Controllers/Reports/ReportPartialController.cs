@@ -3,7 +3,7 @@ using System;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using ZENNODEX.Entities;
+using IUMS.Entities;
 
 namespace DRAVATRO.Controllers.Reports
 {

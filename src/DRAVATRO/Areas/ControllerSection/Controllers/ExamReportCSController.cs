@@ -58,22 +58,22 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
                 year = Convert.ToInt32(Request["YEAR"]),
                 semester_id = Convert.ToInt32(Request["SEMESTER_ID"]);
 
-            List<TabulationsheetModel> result = db.Database.SqlQuery<TabulationsheetModel>(" SELECT MIN(T1.SEMESTER_STUDENT_ID) AS ID,T2.STUDENT_ID FROM ACA_SEMESTER_STD_COURSE T1 INNER JOIN ACA_SEMESTER_OFFER_STD T2 ON T1.SEMESTER_STUDENT_ID = T2.ID WHERE T1.SEMESTER_ID=@semester_id AND T1.YEAR=@year AND T1.PROGRAM_ID=@program_id GROUP BY T2.STUDENT_ID ORDER BY T2.STUDENT_ID ASC",
-                new SqlParameter("@semester_id", semester_id),
-                new SqlParameter("@year", year),
-                new SqlParameter("@program_id", program_id)).ToList();
+            List<TabulationsheetModel> result = db.Database.SqlQuery<TabulationsheetModel>(" SELECT MIN(T1.SEMESTER_STUDENT_ID) AS ID,T2.STUDENT_ID FROM ACA_SEMESTER_STD_COURSE T1 INNER JOIN ACA_SEMESTER_OFFER_STD T2 ON T1.SEMESTER_STUDENT_ID = T2.ID WHERE T1.SEMESTER_ID={0} AND T1.YEAR={1} AND T1.PROGRAM_ID={2} GROUP BY T2.STUDENT_ID ORDER BY T2.STUDENT_ID ASC",
+                semester_id,
+                year,
+                program_id).ToList();
 
             ArrayList tabulation = new ArrayList();
             foreach (var item in result)
             {
                 int semester_student_id = item.ID;
-                SummeryResultModel tps = db.Database.SqlQuery<SummeryResultModel>(" SELECT SUM(T1.CREDIT_EARNED*T1.GRADE_POINT) AS TPS,ROUND(AVG(T1.GRADE_POINT), 2) AS AVG_POINT FROM ACA_SEMESTER_STD_COURSE T1 WHERE T1.SEMESTER_STUDENT_ID=@semester_student_id AND T1.PROGRAM_ID = @program_id AND T1.YEAR=@year ",
-                    new SqlParameter("@semester_student_id", semester_student_id),
-                    new SqlParameter("@program_id", program_id),
-                    new SqlParameter("@year", year)).FirstOrDefault();
+                SummeryResultModel tps = db.Database.SqlQuery<SummeryResultModel>(" SELECT SUM(T1.CREDIT_EARNED*T1.GRADE_POINT) AS TPS,ROUND(AVG(T1.GRADE_POINT), 2) AS AVG_POINT FROM ACA_SEMESTER_STD_COURSE T1 WHERE T1.SEMESTER_STUDENT_ID={0} AND T1.PROGRAM_ID = {1} AND T1.YEAR={2} ",
+                    semester_student_id,
+                    program_id,
+                    year).FirstOrDefault();
                 decimal avg_point = tps.AVG_POINT;
-                SummeryResultModel grade = db.Database.SqlQuery<SummeryResultModel>("SELECT T2.LETTER_GRADE AS GPL, T2.REMARKS FROM GRADE_SHEET_DETAIL T2 WHERE @avg_point>=T2.MINIMUM_GRADE AND @avg_point<= T2.MAXIMUM_GRADE",
-                    new SqlParameter("@avg_point", avg_point)).FirstOrDefault();
+                SummeryResultModel grade = db.Database.SqlQuery<SummeryResultModel>("SELECT T2.LETTER_GRADE AS GPL, T2.REMARKS FROM GRADE_SHEET_DETAIL T2 WHERE {0}>=T2.MINIMUM_GRADE AND {0}<= T2.MAXIMUM_GRADE",
+                    avg_point).FirstOrDefault();
                 string gpl = grade.GPL;
                 string remarks = grade.REMARKS;
                 var obj = new
@@ -87,10 +87,10 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
             }
 
             var subjects = db.Database.SqlQuery<SummeryResultModel>(" SELECT T1.ID,T1.COURSE_CODE,T1.COURSE_NAME,T1.COURSE_CREDIT " +
-                " FROM MASTER_COURSE T1 WHERE T1.PROGRAM_ID=@program_id AND T1.SEMESTER_ID=@semester_id AND T1.YEAR=@year",
-                new SqlParameter("@program_id", program_id),
-                new SqlParameter("@semester_id", semester_id),
-                new SqlParameter("@year", year))
+                " FROM MASTER_COURSE T1 WHERE T1.PROGRAM_ID={0} AND T1.SEMESTER_ID={1} AND T1.YEAR={2}",
+                program_id,
+                semester_id,
+                year)
                 .OrderBy(x => x.COURSE_CODE).ToList();
             var tabulationModel = new
             {

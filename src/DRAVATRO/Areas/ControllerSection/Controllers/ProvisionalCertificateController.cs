@@ -1,6 +1,6 @@
 using DRAVATRO.Areas.ControllerSection.Models;
-using ZENNODEX.Entities;
-using ZENNODEX.Filter;
+using IUMS.Entities;
+using IUMS.Filter;
 using Rotativa;
 using Rotativa.Options;
 using System;

@@ -6,7 +6,6 @@ using System.Web;
 using System.Web.Mvc;
 using PagedList;
 using IUMS.Entities;
-using IUMS.Entities.Migrations;
 using IUMS.Manager;
 using System.Data.Entity;
 using System.Security.Cryptography;
@@ -14,8 +13,6 @@ using QRCoder;
 using System.Data.SqlClient;
 using System.Data.Common;
 using DRAVATRO.Models.Exam;
-using DRAVATRO.Libraries.GeneralClass;
-using DRAVATRO.Helper;
 using System.Web.SessionState;
 using IUMS.Filter;
 namespace DRAVATRO.Areas.Supplementary.Controllers

@@ -4,10 +4,8 @@ using System.Web;
 using System.Web.Mvc;
 using IUMS.Entities;
 using IUMS.Manager;
-using IUMS.ViewModels;
 using IUMS.Filter;
 using System.Data.SqlClient;
-using DRAVATRO.Areas.StudentSection.Models;
 using DRAVATRO.Models;
 
 using System.Drawing.Imaging;

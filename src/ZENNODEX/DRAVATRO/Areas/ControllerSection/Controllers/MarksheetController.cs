@@ -4,18 +4,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using ZENNODEX.Filter;
+using IUMS.Filter;
 using DRAVATRO.Library;
-using ZENNODEX.Entities;
+using IUMS.Entities;
 using System.Data;
 using System.Data.OleDb;
 using System.Data.SqlClient;
 using Rotativa;
 using DRAVATRO.Areas.ControllerSection.Models;
-using ZENNODEX.Constants;
-using ZENNODEX.Manager.Implementations;
-using ZENNODEX.Manager.Interfaces;
-using ZENNODEX.Entities.Constants;
 
 namespace DRAVATRO.Areas.ControllerSection.Controllers
 {
@@ -53,7 +49,7 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
             string studentId = Request["STUDENT_ID"];
             int levelid = Convert.ToInt32(Request["LEVEL_ID"]);
            
-            MarksheetStdInfo stdInfo = (db.Database.SqlQuery<MarksheetStdInfo>(" SELECT T1.REG_NO,T1.ROLL,T1.ID,T1.STUDENT_ID,T1.FULL_NAME,T2.ID AS SEMESTER_STUDENT_ID,T3.FACULTY_NAME,T4.DEPARTMENT_NAME,T5.PROGRAM_NAME,T6.APPLICANT_SESSION FROM ACADEMIC_STUDENT_PERSONAL T1 INNER JOIN ACA_SEMESTER_OFFER_STD T2 ON T1.STUDENT_ID=T2.STUDENT_ID AND T1.PROGRAM_ID=T2.PROGRAM_ID INNER JOIN MASTER_FACULTY T3 ON T1.FACULTY_ID=T3.ID INNER JOIN MASTER_DEPARTMENT T4 ON T1.DEPARTMENT_ID=T4.ID INNER JOIN MASTER_ACADEMIC_PROGRAM T5 ON T1.PROGRAM_ID=T5.ID INNER JOIN MASTER_APPLICANT_SESSION T6 ON T1.SESSION_ID=T6.ID WHERE T2.YEAR=" + yearid + " AND T2.SEMESTER_ID=" + intsemesterid + " AND T1.STUDENT_ID=@studentId", new SqlParameter("@studentId", studentId ?? "")).FirstOrDefault());
+            MarksheetStdInfo stdInfo = (db.Database.SqlQuery<MarksheetStdInfo>(" SELECT T1.REG_NO,T1.ROLL,T1.ID,T1.STUDENT_ID,T1.FULL_NAME,T2.ID AS SEMESTER_STUDENT_ID,T3.FACULTY_NAME,T4.DEPARTMENT_NAME,T5.PROGRAM_NAME,T6.APPLICANT_SESSION FROM ACADEMIC_STUDENT_PERSONAL T1 INNER JOIN ACA_SEMESTER_OFFER_STD T2 ON T1.STUDENT_ID=T2.STUDENT_ID AND T1.PROGRAM_ID=T2.PROGRAM_ID INNER JOIN MASTER_FACULTY T3 ON T1.FACULTY_ID=T3.ID INNER JOIN MASTER_DEPARTMENT T4 ON T1.DEPARTMENT_ID=T4.ID INNER JOIN MASTER_ACADEMIC_PROGRAM T5 ON T1.PROGRAM_ID=T5.ID INNER JOIN MASTER_APPLICANT_SESSION T6 ON T1.SESSION_ID=T6.ID WHERE T2.YEAR=" + yearid + " AND T2.SEMESTER_ID=" + intsemesterid + " AND T1.STUDENT_ID={0}", studentId ?? "").FirstOrDefault());
 
             ArrayList returnData = new ArrayList();
 
@@ -91,7 +87,7 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
 
             int intsemesterid = 0;
             var sem_list= db.MASTER_SEMESTER.Where(x=>x.LEVEL_ID == levelid).ToList();
-            MarksheetStdInfo stdInfo = (db.Database.SqlQuery<MarksheetStdInfo>(" SELECT T1.REG_NO,T1.ROLL,T1.ID,T1.STUDENT_ID,T1.FULL_NAME,T2.ID AS SEMESTER_STUDENT_ID,T3.FACULTY_NAME,T4.DEPARTMENT_NAME,T5.PROGRAM_NAME,T6.APPLICANT_SESSION FROM ACADEMIC_STUDENT_PERSONAL T1 INNER JOIN ACA_SEMESTER_OFFER_STD T2 ON T1.STUDENT_ID=T2.STUDENT_ID AND T1.PROGRAM_ID=T2.PROGRAM_ID INNER JOIN MASTER_FACULTY T3 ON T1.FACULTY_ID=T3.ID INNER JOIN MASTER_DEPARTMENT T4 ON T1.DEPARTMENT_ID=T4.ID INNER JOIN MASTER_ACADEMIC_PROGRAM T5 ON T1.PROGRAM_ID=T5.ID INNER JOIN MASTER_APPLICANT_SESSION T6 ON T1.SESSION_ID=T6.ID WHERE T2.YEAR=" + yearid + " AND T1.STUDENT_ID=@studentId", new SqlParameter("@studentId", studentId ?? "")).FirstOrDefault());
+            MarksheetStdInfo stdInfo = (db.Database.SqlQuery<MarksheetStdInfo>(" SELECT T1.REG_NO,T1.ROLL,T1.ID,T1.STUDENT_ID,T1.FULL_NAME,T2.ID AS SEMESTER_STUDENT_ID,T3.FACULTY_NAME,T4.DEPARTMENT_NAME,T5.PROGRAM_NAME,T6.APPLICANT_SESSION FROM ACADEMIC_STUDENT_PERSONAL T1 INNER JOIN ACA_SEMESTER_OFFER_STD T2 ON T1.STUDENT_ID=T2.STUDENT_ID AND T1.PROGRAM_ID=T2.PROGRAM_ID INNER JOIN MASTER_FACULTY T3 ON T1.FACULTY_ID=T3.ID INNER JOIN MASTER_DEPARTMENT T4 ON T1.DEPARTMENT_ID=T4.ID INNER JOIN MASTER_ACADEMIC_PROGRAM T5 ON T1.PROGRAM_ID=T5.ID INNER JOIN MASTER_APPLICANT_SESSION T6 ON T1.SESSION_ID=T6.ID WHERE T2.YEAR=" + yearid + " AND T1.STUDENT_ID={0}", studentId ?? "").FirstOrDefault());
             var grade_sheet_details = db.GRADE_SHEET_DETAIL.ToList().OrderBy(x => x.ID);
 
             ArrayList returnData = new ArrayList();
@@ -101,7 +97,7 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
             foreach (MASTER_SEMESTER sem in sem_list)
             {
                 intsemesterid = Convert.ToInt32(sem.ID);
-                MarksheetStdInfo semInfo = (db.Database.SqlQuery<MarksheetStdInfo>(" SELECT T1.STUDENT_ID,T2.ID AS SEMESTER_STUDENT_ID FROM ACADEMIC_STUDENT_PERSONAL T1 INNER JOIN ACA_SEMESTER_OFFER_STD T2 ON T1.STUDENT_ID=T2.STUDENT_ID AND T1.PROGRAM_ID=T2.PROGRAM_ID WHERE T2.YEAR=" + yearid + " AND T2.SEMESTER_ID=" + intsemesterid + " AND T1.STUDENT_ID=@studentId", new SqlParameter("@studentId", studentId ?? "")).FirstOrDefault());
+                MarksheetStdInfo semInfo = (db.Database.SqlQuery<MarksheetStdInfo>(" SELECT T1.STUDENT_ID,T2.ID AS SEMESTER_STUDENT_ID FROM ACADEMIC_STUDENT_PERSONAL T1 INNER JOIN ACA_SEMESTER_OFFER_STD T2 ON T1.STUDENT_ID=T2.STUDENT_ID AND T1.PROGRAM_ID=T2.PROGRAM_ID WHERE T2.YEAR=" + yearid + " AND T2.SEMESTER_ID=" + intsemesterid + " AND T1.STUDENT_ID={0}", studentId ?? "").FirstOrDefault());
 
                 if (semInfo != null)
                 {

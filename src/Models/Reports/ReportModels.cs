@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using DRAVATRO.Areas.ControllerSection.Models;
+
+namespace DRAVATRO.Models.Reports
+{
+    public class TabulationsheetModel
+    {
+        public int ID { get; set; }
+        public string STUDENT_ID { get; set; }
+        public string COURSE_CODE { get; set; }
+        public string COURSE_NAME { get; set; }
+        public string COURSE_CREDIT { get; set; }
+        public decimal? COURSE_TYPE { get; set; }
+        public decimal? INTERNAL_MARKS { get; set; }
+        public decimal? FIRST_EXAMINER_MARKS { get; set; }
+        public decimal? SECOND_EXAMINER_MARKS { get; set; }
+        public decimal? THIRD_EXAMINER_MARKS { get; set; }
+        public decimal? TOTAL_MARKS { get; set; }
+        public decimal? AVG_MARKS { get; set; }
+        public decimal? GRADE_POINT { get; set; }
+        public string LETTER_GRADE { get; set; }
+        public decimal? CREDIT_EARNED { get; set; }
+        public decimal? PS { get; set; }
+    }
+
+    public class DetailedMarkModel : TabulationsheetModel
+    {
+    }
+
+    public class SummeryResultModel
+    {
+        public decimal ID { get; set; }
+        public string COURSE_CODE { get; set; }
+        public string COURSE_NAME { get; set; }
+        public string COURSE_CREDIT { get; set; }
+        public decimal? TPS { get; set; }
+        public decimal AVG_POINT { get; set; }
+        public string GPL { get; set; }
+        public string REMARKS { get; set; }
+    }
+
+    public class ReportheaderModel
+    {
+        public string UNIVERSITY_NAME { get; set; }
+        public string REPORT_ADDRESS { get; set; }
+        public string FACULTY_NAME { get; set; }
+        public string DEPARTMENT_NAME { get; set; }
+        public string PROGRAM_NAME { get; set; }
+        public string SEMESTER_NAME { get; set; }
+        public string LEVEL_NAME { get; set; }
+    }
+
+    public class TBSViewModel
+    {
+        public IEnumerable<Tabulationsummery> Tabulationsummery { get; set; }
+        public IEnumerable<TabulationsheetModel> TabulationsheetModel { get; set; }
+    }
+
+    public class p<T1, T2> : Tuple<T1, T2>
+    {
+        public p(T1 item1, T2 item2) : base(item1, item2) { }
+    }
+
+    public class q<T1, T2, T3, T4, T5, T6> : Tuple<T1, T2, T3, T4, T5, T6>
+    {
+        public q(T1 item1, T2 item2, T3 item3, T4 item4, T5 item5, T6 item6) : base(item1, item2, item3, item4, item5, item6) { }
+    }
+}
