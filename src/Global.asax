@@ -1,0 +1,1 @@
+<%@ Application Inherits="DRAVATRO.MvcApplication" Language="C#" %>
