@@ -157,7 +157,7 @@ namespace DRAVATRO.Controllers.Exam
                     ACA_SEMESTER_OFFER_STD sos_exist = db.ACA_SEMESTER_OFFER_STD.Where(x => x.STUDENT_ID == sos.STUDENT_ID && x.SEMESTER_ID == aCA_SEMESTER_STD_COURSE.SEMESTER_ID).FirstOrDefault();
                     if (sos_exist == null)
                     {
-                        var regID = db.ACA_SEMESTER_OFFER_STD.Max(x => x.ID);
+                        var regID = db.ACA_SEMESTER_OFFER_STD.Max(x => (decimal?)x.ID);
                         ds = 1;
                         if (regID != null)
                         {
@@ -177,7 +177,7 @@ namespace DRAVATRO.Controllers.Exam
                         sos.GEN_ADMIT_CARD = 1;                       
                         db.ACA_SEMESTER_OFFER_STD.Add(sos);
                         db.SaveChanges();
-                        reg_id = Convert.ToDecimal(ds.ToString());
+                        reg_id = Convert.ToDecimal(sos.ID.ToString());
                     }
                     else
                     {
@@ -196,7 +196,7 @@ namespace DRAVATRO.Controllers.Exam
 
                                 ACA_SEMESTER_STD_COURSE st_sem = db.ACA_SEMESTER_STD_COURSE.Where(x => x.COURSE_CODE == aCA_SEMESTER_STD_COURSE.COURSE_CODE && x.SEMESTER_STUDENT_ID ==aCA_SEMESTER_STD_COURSE.SEMESTER_STUDENT_ID).FirstOrDefault(); 
                                 if (st_sem == null) { 
-                                var mcrID = db.ACA_SEMESTER_STD_COURSE.Max(x => x.ID);
+                                var mcrID = db.ACA_SEMESTER_STD_COURSE.Max(x => (decimal?)x.ID);
                                     decimal dsa = 1;
                                     if (mcrID != null)
                                     {
@@ -246,6 +246,7 @@ namespace DRAVATRO.Controllers.Exam
                                     aCA_SEMESTER_STD_COURSE.CREDIT_ATTEMPED = (decimal?)Convert.ToInt32(cou1.COURSE_CREDIT);
                                     db.ACA_SEMESTER_STD_COURSE.Add(aCA_SEMESTER_STD_COURSE);
                                     db.SaveChanges();
+                                    db.Entry(aCA_SEMESTER_STD_COURSE).State = EntityState.Detached;
                                 }
                         }
                         }

@@ -49,7 +49,7 @@ namespace DRAVATRO.Controllers.Exam
 
             var committee_info = db.ACA_EXAM_COMMITTEE.Where(x=>x.COMMITTEE_HEAD == username && x.STATUS == 1).FirstOrDefault();
 
-            var courses = db.Database.SqlQuery<AssignExamminerModel>("SELECT T1.COURSE_CODE,T2.MAIN_TEACHER,T2.SUB_TEACHER,T2.SUB_TEACHER_2,T2.SUB_TEACHER_3 FROM MASTER_COURSE T1 INNER JOIN MASTER_SECTION_COURSE T2 ON T1.COURSE_CODE=T2.COURSE_CODE WHERE T1.YEAR=" + committee_info.YEAR).ToList();
+            var courses = db.Database.SqlQuery<ExaminerModel>("SELECT T2.ID,T1.COURSE_CODE,T2.MAIN_TEACHER,T2.SUB_TEACHER,T2.SUB_TEACHER_2,T2.SUB_TEACHER_3 FROM MASTER_COURSE T1 INNER JOIN MASTER_SECTION_COURSE T2 ON T1.COURSE_CODE=T2.COURSE_CODE WHERE T1.YEAR=" + committee_info.YEAR).ToList();
 
             var result = (courses).ToList().ToPagedList(i ?? 1, Row_No);
             return View(result);
@@ -184,12 +184,13 @@ namespace DRAVATRO.Controllers.Exam
                     }
                     else
                     {
-                        int acaId = Convert.ToInt32(db.MASTER_SECTION_COURSE.Max(x => x.ID)) + 1;
+                        int acaId = Convert.ToInt32(db.MASTER_SECTION_COURSE.Max(x => (decimal?)x.ID)) + 1;
                         aCA_TEACHER_ASSIGN_TEMP.ID = acaId;
                         aCA_TEACHER_ASSIGN_TEMP.SECTION_ID = exam_semester;
                         
                         db.MASTER_SECTION_COURSE.Add(aCA_TEACHER_ASSIGN_TEMP);
                         db.SaveChanges();
+                        db.Entry(aCA_TEACHER_ASSIGN_TEMP).State = EntityState.Detached;
 
                     }
                 }

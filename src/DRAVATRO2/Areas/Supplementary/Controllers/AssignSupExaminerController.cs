@@ -65,7 +65,7 @@ namespace DRAVATRO.Areas.Supplementary.Controllers
 
 
             var aca_exam = db.ACA_EXAM_COMMITTEE.Where(x => x.COMMITTEE_HEAD == username && x.STATUS == 1).FirstOrDefault();
-            var courseList = (db.Database.SqlQuery<AssignExamminerModel>("SELECT T1.COURSE_CODE,T2.MAIN_TEACHER,T2.SUB_TEACHER,T2.SUB_TEACHER_2,T2.SUB_TEACHER_3 " +
+            var courseList = (db.Database.SqlQuery<DRAVATRO.Models.ExaminerModel>("SELECT T2.ID,T1.COURSE_CODE,T2.MAIN_TEACHER,T2.SUB_TEACHER,T2.SUB_TEACHER_2,T2.SUB_TEACHER_3 " +
                 "FROM MASTER_COURSE T1 INNER JOIN MASTER_SECTION_COURSE T2 ON T1.COURSE_CODE=T2.COURSE_CODE WHERE T1.PROGRAM_ID=" + aca_exam.PROGRAM_ID + " AND T2.IS_SUPPLE=1 AND T1.YEAR=" + aca_exam.YEAR).ToList());
             int? p=i;
             var pgf = courseList.ToPagedList(p ?? 1, recSize);
@@ -236,7 +236,7 @@ namespace DRAVATRO.Areas.Supplementary.Controllers
                     }
                     else
                     {
-                        int ida = Convert.ToInt32(db.MASTER_SECTION_COURSE.Max(x => x.ID)) + 1;
+                        int ida = Convert.ToInt32(db.MASTER_SECTION_COURSE.Max(x => (decimal?)x.ID)) + 1;
 
                         aCA_TEACHER_ASSIGN_TEMP.ID = ida;
                         aCA_TEACHER_ASSIGN_TEMP.IS_SUPPLE = isSupple;
@@ -244,6 +244,7 @@ namespace DRAVATRO.Areas.Supplementary.Controllers
 
                         db.MASTER_SECTION_COURSE.Add(aCA_TEACHER_ASSIGN_TEMP);
                         db.SaveChanges();
+                        db.Entry(aCA_TEACHER_ASSIGN_TEMP).State = EntityState.Detached;
                     }
                     i++;
                 }
@@ -272,7 +273,7 @@ namespace DRAVATRO.Areas.Supplementary.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
-        public ActionResult Edit([Bind(Include = "ID,PROGRAM_ID,SESSION_ID,YEAR,BATCH_ID,LEVEL_ID,SEMESTER_ID,SCHEDULE_ID,SECTION_ID,COURSE_CODE,MAIN_TEACHER,SUB_TEACHER,SUB_TEACHER_2,SUB_TEACHER_3,PREVIOUS_MARK,USER_ID")] MASTER_SECTION_COURSE aCA_TEACHER_ASSIGN_TEMP)
+        public ActionResult Edit([Bind(Include = "IS_SUPPLE,ID,PROGRAM_ID,SESSION_ID,YEAR,BATCH_ID,LEVEL_ID,SEMESTER_ID,SCHEDULE_ID,SECTION_ID,COURSE_CODE,MAIN_TEACHER,SUB_TEACHER,SUB_TEACHER_2,SUB_TEACHER_3,PREVIOUS_MARK,USER_ID")] MASTER_SECTION_COURSE aCA_TEACHER_ASSIGN_TEMP)
         {
             string teachers1 = Request["MAIN_TEACHER[]"];
             string teachers2 = Request["SUB_TEACHER[]"];
