@@ -102,7 +102,7 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
         }
         public ActionResult PrintPdf()
         {
-            var all = new Rotativa.ActionAsPdf("Employees");
+            var all = new Rotativa.ActionAsPdf("Index");
             return all;
         }
         public JsonResult get_dept()

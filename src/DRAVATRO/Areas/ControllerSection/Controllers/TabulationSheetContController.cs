@@ -71,7 +71,7 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
         {
             string studentId = Request["student_id"];
             string lastResult = HttpContext.Request.Url.Authority;
-            string tempPath = "http://" + lastResult + "/ControllerSection/tabulationsheet/tabulationPdf/?studentid=" + studentId;
+            string tempPath = "http://" + lastResult + "/ControllerSection/TabulationSheetCont/tabulationPdf/?studentid=" + studentId;
             ViewBag.filePath = tempPath;
             return View();
         }

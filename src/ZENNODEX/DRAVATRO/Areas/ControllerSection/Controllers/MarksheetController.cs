@@ -202,7 +202,7 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
                     gpl = gpl + gpl_point;
                     Tabulationsummery gradepointletter = db.Database.SqlQuery<Tabulationsummery>("SELECT T2.LETTER_GRADE AS GPL,T2.REMARKS FROM GRADE_SHEET_DETAIL T2 WHERE " + gpl_point + ">=T2.MINIMUM_GRADE AND " + gpl_point + "<= T2.MAXIMUM_GRADE").FirstOrDefault();
 
-                    if (semesterid == 1)
+                    if (semesterid % 2 == 1)
                     {
                         tabulationsheet = tabulationsheet_result;
                     }
@@ -213,7 +213,7 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
                 }
             }
 
-            if(semesterid==0) { gpl = gpl / 2; }
+            if(semester_id=="") { gpl = gpl / 2; }
 
             Tabulationsummery remarks = db.Database.SqlQuery<Tabulationsummery>("SELECT T2.LETTER_GRADE AS GPL,T2.REMARKS FROM GRADE_SHEET_DETAIL T2 WHERE " + gpl + ">=T2.MINIMUM_GRADE AND " + gpl + "<= T2.MAXIMUM_GRADE").FirstOrDefault();
             string remarks_ponit = remarks.REMARKS;

@@ -164,7 +164,7 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
             #endregion
             string footer_url = Server.MapPath("~/Views/Shared/Report/Printfooter.html");
             string header_url = Server.MapPath("~/Views/Shared/Report/Printheader.html");
-            string custom_sw = string.Format("--header-html  \"{0}\" --header-spacing \"10\" --footer-html \"{1}\" --title \"Balam Book\" --footer-spacing \"0\" ", Url.Action("Header", "Balampartial", new { program_id = program_id, year = year, session_id = session_id }, protocol: "http"), Url.Action("Footer", "Balampartial", new { program_id = program_id, year = year }, protocol: "http"));
+            string custom_sw = string.Format("--header-html  \"{0}\" --header-spacing \"10\" --footer-html \"{1}\" --title \"Balam Book\" --footer-spacing \"0\" ", Url.Action("Header", "Balampartial", new { program_id = program_id, course_year = year, ac_session_id = session_id }, protocol: "http"), Url.Action("Footer", "Balampartial", new { program_id = program_id, course_year = year }, protocol: "http"));
             return new PartialViewAsPdf("Printpdf", balam_view)
             {
                 PageOrientation = Orientation.Landscape,
