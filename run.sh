@@ -40,7 +40,7 @@ start() {
         mariadb -uroot --socket="$RUN/mysql.sock" -e "CREATE DATABASE iums CHARACTER SET utf8mb4; CREATE USER IF NOT EXISTS 'iums'@'127.0.0.1' IDENTIFIED BY 'iums'; GRANT ALL ON iums.* TO 'iums'@'127.0.0.1';"
         mariadb -uroot --socket="$RUN/mysql.sock" iums < src/App_Data/schema.sql
     fi
-    nohup python3 -m aiosmtpd -n -l 127.0.0.1:2525 > "$RUN/mail.log" 2>&1 &
+    nohup /usr/bin/python3 -u -m aiosmtpd -n -l 127.0.0.1:2525 > "$RUN/mail.log" 2>&1 &
     echo $! > "$RUN/smtp.pid"
     nohup fastcgi-mono-server4 /applications=/:"$ROOT/src" /socket=tcp:127.0.0.1:9000 > "$RUN/mono.log" 2>&1 &
     echo $! > "$RUN/mono.pid"
