@@ -12,20 +12,20 @@ namespace DRAVATRO.Models.Exam
     public class ExportExaminMarksModel
     {
         public string STUDENT_ID { get; set; }
-        public decimal? INTERNAL_MARKS { get; set; }
-        public decimal? FIRST_EXAMINER_MARKS { get; set; }
+        public decimal INTERNAL_MARKS { get; set; }
+        public decimal FIRST_EXAMINER_MARKS { get; set; }
     }
 
     public class Export2nddExaminMarksModel
     {
         public string STUDENT_ID { get; set; }
-        public decimal? INTERNAL_MARKS { get; set; }
-        public decimal? SECOND_EXAMINER_MARKS { get; set; }
+        public decimal INTERNAL_MARKS { get; set; }
+        public decimal SECOND_EXAMINER_MARKS { get; set; }
     }
 
     public class Export3rdExaminMarksModel
     {
         public string STUDENT_ID { get; set; }
-        public decimal? THIRD_EXAMINER_MARKS { get; set; }
+        public decimal THIRD_EXAMINER_MARKS { get; set; }
     }
 }

@@ -153,7 +153,7 @@ namespace DRAVATRO.Areas.Supplementary.Controllers
              string[] pass = avg_marks.Split(",".ToArray());
              string[] total = total_marks.Split(",".ToArray());
 
-             string[] internal_m = third_examiner_need.Split(",".ToArray());
+             string[] internal_m = internal_marks.Split(",".ToArray());
 
              string[] third_examiner = third_examiner_need.Split(",".ToArray());
 
@@ -176,7 +176,7 @@ namespace DRAVATRO.Areas.Supplementary.Controllers
                      if (is_final == 2)
                      {
                          //get minimum marks and maximum marks to get grade 
-                         var get_marks = db.GRADE_SHEET_DETAIL.Where(x => x.MINIMUM_MARKS <= update_marks.TOTAL_MARKS && x.MAXIMUM_MARKS >= update_marks.TOTAL_MARKS).FirstOrDefault();
+                         var get_marks = db.GRADE_SHEET_DETAIL.Where(x => x.MINIMUM_MARKS <= update_marks.TOTAL_MARKS_SUPL && x.MAXIMUM_MARKS >= update_marks.TOTAL_MARKS_SUPL).FirstOrDefault();
                          update_marks.GRADE_POINT_SUPL = Convert.ToDecimal(get_marks.GRADE_POINT);
                          update_marks.LETTER_GRADE_SUPL = get_marks.LETTER_GRADE;
                          //change the supl final only for this case other wise sent for third examiner  

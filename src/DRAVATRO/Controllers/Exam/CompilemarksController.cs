@@ -127,7 +127,7 @@ namespace DRAVATRO.Controllers.Exam
             var THIRD_EXAMINER_NEED = Request["THIRD_EXAMINER_NEED[]"];
             string[] avg_list = avg_marks.Split(",".ToArray());
             string[] total_list = total_marks.Split(",".ToArray());
-            string[] intl_list = THIRD_EXAMINER_NEED.Split(",".ToArray());
+            string[] intl_list = INTERNAL_MARKS.Split(",".ToArray());
             string[] third_examiner_list = THIRD_EXAMINER_NEED.Split(",".ToArray());
             int id_count = id_list.Count();
 

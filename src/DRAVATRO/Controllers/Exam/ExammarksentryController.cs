@@ -336,8 +336,8 @@ namespace DRAVATRO.Controllers.Exam
                 obj.Add(new ExportExaminMarksModel
                 {
                     STUDENT_ID = item.STUDENT_ID,
-                    FIRST_EXAMINER_MARKS = item.FIRST_EXAMINER_MARKS,
-                    INTERNAL_MARKS = item.INTERNAL_MARKS,
+                    FIRST_EXAMINER_MARKS = item.FIRST_EXAMINER_MARKS ?? 0,
+                    INTERNAL_MARKS = item.INTERNAL_MARKS ?? 0,
 
                 });
             }
@@ -368,8 +368,8 @@ namespace DRAVATRO.Controllers.Exam
                 obj.Add(new Export2nddExaminMarksModel
                 {
                     STUDENT_ID = item.STUDENT_ID,
-                    SECOND_EXAMINER_MARKS = item.SECOND_EXAMINER_MARKS,
-                    INTERNAL_MARKS = item.INTERNAL_MARKS,
+                    SECOND_EXAMINER_MARKS = item.SECOND_EXAMINER_MARKS ?? 0,
+                    INTERNAL_MARKS = item.INTERNAL_MARKS ?? 0,
 
                 });
             }
@@ -400,7 +400,7 @@ namespace DRAVATRO.Controllers.Exam
                 obj.Add(new Export3rdExaminMarksModel
                 {
                     STUDENT_ID = item.STUDENT_ID,
-                    THIRD_EXAMINER_MARKS = item.THIRD_EXAMINER_MARKS,
+                    THIRD_EXAMINER_MARKS = item.THIRD_EXAMINER_MARKS ?? 0,
 
                 });
             }
@@ -617,7 +617,8 @@ namespace DRAVATRO.Controllers.Exam
 
             DRAVATRO.Library.QrcodeGenerator qrcode = new DRAVATRO.Library.QrcodeGenerator();
 
-            IList<ExportExaminMarksModel> reg_list = GetStudetns(id,"","");
+            var course = db.MASTER_COURSE.Where(x => x.ID == id).First();
+            IList<ExportExaminMarksModel> reg_list = GetStudetns(0, course.YEAR.ToString(), course.COURSE_CODE);
 
             ViewBag.qr_img = qrcode.GenerateQR("text");
 
