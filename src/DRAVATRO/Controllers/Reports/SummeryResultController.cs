@@ -111,13 +111,13 @@ namespace DRAVATRO.Controllers.Reports
             if (Request.QueryString[3] != "")
             {
                 semester_id = Convert.ToInt32(Request.QueryString[3]);
-                cond = "AND T1.SEMESTER_ID = "+ semester_id;
+                cond = " AND T1.SEMESTER_ID = "+ semester_id;
             }
             int exam_year = Convert.ToInt32(Request.QueryString[4]);
             if (Request.QueryString[5] != "")
             {
                 level_id = Convert.ToInt32(Request.QueryString[5]);
-                cond = "AND T1.LEVEL_ID = " + level_id;
+                cond = " AND T1.LEVEL_ID = " + level_id;
             }
             
             var result = db.Database.SqlQuery<Tabulationsummery>(" SELECT T1.STUDENT_ID,T1.GPA AS AVG_POINT,T1.GPL,T1.REMARKS FROM SEMESTER_STD_GRADE_INFO T1"
@@ -130,14 +130,14 @@ namespace DRAVATRO.Controllers.Reports
             {
                 PROGRAM_ID = programe_id,
                 SEMESTER_ID = semester_id,
-                YEAR = exam_year,
+                exam_year = exam_year,
                 LEVEL_ID=level_id
             }, "http"),
             Url.Action("ExamCommittee", "ReportPartial", new
             {
                 PROGRAM_ID = programe_id,
                 SEMESTER_ID = semester_id,
-                YEAR = exam_year,
+                exam_year = exam_year,
             }, "http"));
             var partialViewResult = new Rotativa.PartialViewAsPdf("ExportPdf", sub);
             partialViewResult.PageOrientation = Rotativa.Options.Orientation.Portrait;

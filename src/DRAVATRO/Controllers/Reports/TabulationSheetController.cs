@@ -148,7 +148,7 @@ namespace DRAVATRO.Controllers.Reports
             var stabulation = new TBSViewModel();
             stabulation.TabulationsheetModel = list;
 
-            var customSwitches = string.Format("--header-html  \"{0}\" --header-spacing \"0\" --footer-html \"{1}\" --title \"Tabulation Sheet\" --footer-spacing \"20\" --footer-font-size \"10\" --header-font-size \"10\" ", Url.Action("TabulationHeader", "ReportPartial", new { programe_id, semester_id, exam_year }, "http"), Url.Action("ExamCommittee", "ReportPartial", new { programe_id, semester_id, exam_year }, "http"));
+            var customSwitches = string.Format("--header-html  \"{0}\" --header-spacing \"0\" --footer-html \"{1}\" --title \"Tabulation Sheet\" --footer-spacing \"20\" --footer-font-size \"10\" --header-font-size \"10\" ", Url.Action("TabulationHeader", "ReportPartial", new { program_id = programe_id, semester_id, exam_year, level_id = 0 }, "http"), Url.Action("ExamCommittee", "ReportPartial", new { program_id = programe_id, semester_id, exam_year }, "http"));
 
             var r1 = new Rotativa.PartialViewAsPdf("StabulationPdf", stabulation)
             {
