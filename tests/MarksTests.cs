@@ -35,8 +35,8 @@ INSERT INTO MASTER_SECTION_COURSE (ID, PROGRAM_ID, YEAR, SEMESTER_ID, COURSE_COD
                 int row = Row(id, n), f = m.Length > 0 ? 2 : 0;
                 Site.Sql($@"DELETE FROM ACA_SEMESTER_STD_COURSE WHERE ID={row};
 INSERT INTO ACA_SEMESTER_STD_COURSE (ID, SEMESTER_STUDENT_ID, COURSE_CODE, PROGRAM_ID, SEMESTER_ID, YEAR, LEVEL_ID, STATUS, IS_FINAL, IS_FINAL_FIRST_EXAMINER, IS_FINAL_SECOND_EXAMINER, IS_FINAL_THIRD_EXAMINER,
- THIRD_EXAMINER_NEED, INTERNAL_MARKS, FIRST_EXAMINER_MARKS, SECOND_EXAMINER_MARKS, THIRD_EXAMINER_MARKS, IS_SPL, IS_SUPPLE_FINAL)
- VALUES ({row}, {3600 + n}, 'T4T-{id}', 3600, 1, 2025, 1, 1, 0, {f}, {f}, 0, 0, {M(m, 3 * n)}, {M(m, 3 * n + 1)}, {M(m, 3 * n + 2)}, 0, {supple}, 0)");
+ THIRD_EXAMINER_NEED, INTERNAL_MARKS, FIRST_EXAMINER_MARKS, SECOND_EXAMINER_MARKS, THIRD_EXAMINER_MARKS, IS_SPL, IS_SUPPLE_FINAL, CREDIT_ATTEMPED)
+ VALUES ({row}, {3600 + n}, 'T4T-{id}', 3600, 1, 2025, 1, 1, 0, {f}, {f}, 0, 0, {M(m, 3 * n)}, {M(m, 3 * n + 1)}, {M(m, 3 * n + 2)}, 0, {supple}, 0, 3)");
             }
         }
 
@@ -100,8 +100,8 @@ INSERT INTO ACA_SEMESTER_STD_COURSE (ID, SEMESTER_STUDENT_ID, COURSE_CODE, PROGR
             Assert.Contains("T4T Mathematics", head.Get("/Compilemarks/get_dept?FACULTY_ID=3600"));
             Assert.Contains("T4T BSc Mathematics", head.Get("/Compilemarks/get_programme?FACULTY_ID=3600&DEPARTMENT_ID=3600"));
             Submit(head, "/Compilemarks/Create/3602", "is_final=2");
-            Assert.Equal(new[] { "25.00", "56.00", "81.00", "A+", "4.00", "2" }, new[] { "INTERNAL_MARKS", "AVG_MARKS", "TOTAL_MARKS", "LETTER_GRADE", "GRADE_POINT", "IS_FINAL" }.Select(c => Col(c, 3720)));
-            Assert.Equal(new[] { "21.00", "31.00", "52.00", "C+", "2.50", "2" }, new[] { "INTERNAL_MARKS", "AVG_MARKS", "TOTAL_MARKS", "LETTER_GRADE", "GRADE_POINT", "IS_FINAL" }.Select(c => Col(c, 3721)));
+            Assert.Equal(new[] { "25.00", "56.00", "81.00", "A+", "4.00", "2", "3.00" }, new[] { "INTERNAL_MARKS", "AVG_MARKS", "TOTAL_MARKS", "LETTER_GRADE", "GRADE_POINT", "IS_FINAL", "CREDIT_EARNED" }.Select(c => Col(c, 3720)));
+            Assert.Equal(new[] { "21.00", "31.00", "52.00", "C+", "2.50", "2", "3.00" }, new[] { "INTERNAL_MARKS", "AVG_MARKS", "TOTAL_MARKS", "LETTER_GRADE", "GRADE_POINT", "IS_FINAL", "CREDIT_EARNED" }.Select(c => Col(c, 3721)));
         }
 
         [Fact]
@@ -131,9 +131,9 @@ INSERT INTO ACA_SEMESTER_STD_COURSE (ID, SEMESTER_STUDENT_ID, COURSE_CODE, PROGR
             Assert.Contains("\"COURSE_CODE\":\"T4T-3604\"", head.Get("/Supplementary/CompileSupmarks/get_courses"));
             Assert.Contains("T4T BSc Mathematics", head.Get("/Supplementary/CompileSupmarks/get_programme?FACULTY_ID=3600&DEPARTMENT_ID=3600"));
             Submit(head, "/Supplementary/CompileSupmarks/Create/3604", "is_final=2");
-            var columns = new[] { "SUPL_INTERNAL_MARKS", "SUPL_AVG_MARKS", "TOTAL_MARKS_SUPL", "LETTER_GRADE_SUPL", "GRADE_POINT_SUPL", "IS_SUPPLE_FINAL" };
-            Assert.Equal(new[] { "25", "56.00", "81.00", "A+", "4.00", "2" }, columns.Select(c => Col(c, 3740)));
-            Assert.Equal(new[] { "21", "31.00", "52.00", "C+", "2.50", "2" }, columns.Select(c => Col(c, 3741)));
+            var columns = new[] { "SUPL_INTERNAL_MARKS", "SUPL_AVG_MARKS", "TOTAL_MARKS_SUPL", "LETTER_GRADE_SUPL", "GRADE_POINT_SUPL", "IS_SUPPLE_FINAL", "CREDIT_EARNED_SUPL" };
+            Assert.Equal(new[] { "25", "56.00", "81.00", "A+", "4.00", "2", "3.00" }, columns.Select(c => Col(c, 3740)));
+            Assert.Equal(new[] { "21", "31.00", "52.00", "C+", "2.50", "2", "3.00" }, columns.Select(c => Col(c, 3741)));
         }
 
         [Fact]

@@ -179,6 +179,7 @@ namespace DRAVATRO.Areas.Supplementary.Controllers
                          var get_marks = db.GRADE_SHEET_DETAIL.Where(x => x.MINIMUM_MARKS <= update_marks.TOTAL_MARKS_SUPL && x.MAXIMUM_MARKS >= update_marks.TOTAL_MARKS_SUPL).FirstOrDefault();
                          update_marks.GRADE_POINT_SUPL = Convert.ToDecimal(get_marks.GRADE_POINT);
                          update_marks.LETTER_GRADE_SUPL = get_marks.LETTER_GRADE;
+                         update_marks.CREDIT_EARNED_SUPL = get_marks.GRADE_POINT > 0 ? update_marks.CREDIT_ATTEMPED : 0;
                          //change the supl final only for this case other wise sent for third examiner  
                          update_marks.IS_SUPPLE_FINAL = final_marks;
 

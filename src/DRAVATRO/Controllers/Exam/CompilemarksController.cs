@@ -147,6 +147,7 @@ namespace DRAVATRO.Controllers.Exam
                     {
                         var grade = db.GRADE_SHEET_DETAIL.Where(x => x.MINIMUM_MARKS <= update_marks.TOTAL_MARKS && x.MAXIMUM_MARKS >= update_marks.TOTAL_MARKS).FirstOrDefault();
                         update_marks.GRADE_POINT = Convert.ToDecimal(grade.GRADE_POINT);
+                        update_marks.CREDIT_EARNED = grade.GRADE_POINT > 0 ? update_marks.CREDIT_ATTEMPED : 0;
                         update_marks.LETTER_GRADE = grade.LETTER_GRADE;
                         update_marks.IS_FINAL = Convert.ToInt32(final_value);
                     }
