@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # ./run.sh build | start | stop | test  (see README.md)
-set -e
+set -eo pipefail
 cd "$(dirname "$0")"
 ROOT=$(pwd)
 RUN=$ROOT/.run
@@ -63,6 +63,11 @@ case "$1" in
     build) build ;;
     start) build; start ;;
     stop) stop ;;
-    test) build; stop; start; trap stop EXIT; dotnet test tests -nologo ;;
+    test)
+        build; stop; start; trap stop EXIT
+        status=0
+        dotnet test tests -nologo | tee "$RUN/test.log" || status=$?
+        sed -n 's/.*Failed: *\([0-9]*\), Passed: *\([0-9]*\).*/\2 passed, \1 failed/p' "$RUN/test.log"
+        exit $status ;;
     *) echo "usage: $0 build|start|stop|test"; exit 2 ;;
 esac
