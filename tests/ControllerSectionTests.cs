@@ -98,10 +98,10 @@ namespace IUMS.Tests
             Assert.Equal("A", r.GetProperty("gplvalue").GetString());
             Assert.Equal("Excellent", r.GetProperty("remarks").GetString());
             Assert.Equal("[]", site.Get(C + "Marksheet/get_result?STUDENT_ID=5999&SEMESTER_ID=1&YEAR=2025&LEVEL_ID=1"));
-            Assert.Contains("/ControllerSection/marksheet/ExportPdf/?parameter=5001,1,2025,1\"", site.Get(C + "Marksheet/Viewer?parameter=5001,1,2025,1"));
-            var bytes = site.GetBytes(C + "Marksheet/ExportPdf?parameter=5001,1,2025,1", "application/pdf");
+            var src = System.Text.RegularExpressions.Regex.Match(site.Get(C + "Marksheet/Viewer?parameter=5001,1,2025,1"), "iframe src=\"([^\"]+)\"").Groups[1].Value;
+            var bytes = site.GetBytes(src, "application/pdf");
             Assert.Contains("/Subtype /Image", System.Text.Encoding.ASCII.GetString(bytes));
-            var text = Pdf(site, C + "Marksheet/ExportPdf?parameter=5001,1,2025,1");
+            var text = Pdf(site, src);
             Assert.Contains("Tahmid Sixone", text);
             Assert.Contains("T6 Physics", text);
             Assert.Contains("Remarks: Excellent", text);

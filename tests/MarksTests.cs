@@ -174,9 +174,9 @@ INSERT INTO ACA_SEMESTER_STD_COURSE (ID, SEMESTER_STUDENT_ID, COURSE_CODE, PROGR
         {
             Course(3606, 2, 0, 25, 52, 60, 21, 30, 32);
             var ex1 = Site.As("t4tex1");
-            Assert.Contains("<iframe src=\"http://127.0.0.1:8080/exammarksentry/ExportPdf/3606\"", ex1.Get("/Exammarksentry/Viewer/3606"));
+            var src = System.Text.RegularExpressions.Regex.Match(ex1.Get("/Exammarksentry/Viewer/3606"), "iframe src=\"([^\"]+)\"").Groups[1].Value;
             var file = Path.GetTempFileName();
-            File.WriteAllBytes(file, ex1.GetBytes("/Exammarksentry/ExportPdf/3606", "application/pdf"));
+            File.WriteAllBytes(file, ex1.GetBytes(src, "application/pdf"));
             var process = Process.Start(new ProcessStartInfo("pdftotext", "-layout " + file + " -") { RedirectStandardOutput = true });
             var text = process.StandardOutput.ReadToEnd();
             process.WaitForExit();

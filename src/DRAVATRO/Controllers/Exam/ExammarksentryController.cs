@@ -644,7 +644,7 @@ namespace DRAVATRO.Controllers.Exam
         public ActionResult Viewer(int? id)
         {
             string authority = System.Web.HttpContext.Current.Request.Url.Authority;
-            string path = "http://" + authority + "/exammarksentry/ExportPdf";
+            string path = "http://" + authority + "/Exammarksentry/ExportPdf";
             ViewBag.filePath = path + "/" + id;
             return View();
         }

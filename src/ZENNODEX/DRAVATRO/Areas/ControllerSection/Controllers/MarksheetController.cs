@@ -258,7 +258,7 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
         {
 
             string http_auth = System.Web.HttpContext.Current.Request.Url.Authority;
-            string filePath = "http://" + http_auth + "/ControllerSection/marksheet/ExportPdf";
+            string filePath = "http://" + http_auth + "/ControllerSection/Marksheet/ExportPdf";
 
             ViewBag.filePath = filePath + "/?parameter=" + parameter;
 
