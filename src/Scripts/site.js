@@ -3,7 +3,7 @@ function query(form) {
     return new URLSearchParams(new FormData(typeof form === "string" ? document.getElementById(form) : form)).toString();
 }
 function getJson(url, data) {
-    return fetch(url + (data ? "?" + data : ""), { credentials: "same-origin" }).then(function (r) { return r.json(); });
+    return fetch(url + (data ? "?" + data : ""), { credentials: "same-origin" }).then(function (r) { return r.text(); }).then(function (t) { return t ? JSON.parse(t) : null; });
 }
 function postForm(url, form) {
     return fetch(url, { method: "POST", body: new FormData(typeof form === "string" ? document.getElementById(form) : form), credentials: "same-origin" }).then(function (r) { return r.json(); });
