@@ -95,5 +95,26 @@ namespace IUMS.Tests
             site.Post("/Mastermenu/Delete/" + id, "/Mastermenu/Delete/" + id, new());
             Assert.Equal(0L, Site.Scalar("SELECT COUNT(*) FROM MASTER_MENU WHERE ID=@p0", id));
         }
+
+        [Theory]
+        [InlineData("Masterdept", "MASTER_DEPARTMENT", "DEPARTMENT_NAME")]
+        [InlineData("Masterdist", "MASTER_DISTRICT", "DISTRICT_NAME")]
+        [InlineData("Masterfaculty", "MASTER_FACULTY", "FACULTY_NAME")]
+        [InlineData("Masterfiscal", "MASTER_FISCAL", "FYSCAL_YEAR")]
+        [InlineData("Mastergradesheetdtls", "GRADE_SHEET_DETAIL", "REMARKS")]
+        [InlineData("Masterlevel", "MASTER_LEVEL", "LEVEL_NAME")]
+        [InlineData("Mastermodule", "MASTER_MODULE", "MODULE_NAME")]
+        public void Each_master_screen_adds_lists_edits_and_deletes_its_rows(string screen, string table, string field)
+        {
+            Site.User("t2admin", 1);
+            var site = Site.As("t2admin");
+            var name = Site.Unique("t2" + screen);
+            Assert.Contains(name, site.Post($"/{screen}/Create", $"/{screen}/Create", new() { ["ID"] = "0", [field] = name }));
+            var id = Site.Scalar($"SELECT ID FROM {table} WHERE {field}=@p0", name).ToString();
+            site.Post($"/{screen}/Edit/{id}", $"/{screen}/Edit/{id}", new() { ["ID"] = id, [field] = name + "x" });
+            Assert.Contains(name + "x", site.Get($"/{screen}/Details/{id}"));
+            site.Post($"/{screen}/Delete/{id}", $"/{screen}/Delete/{id}", new());
+            Assert.Null(Site.Scalar($"SELECT ID FROM {table} WHERE ID=@p0", id));
+        }
     }
 }
