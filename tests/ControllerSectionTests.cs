@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.Text.Json;
 
 namespace IUMS.Tests
@@ -55,13 +54,7 @@ namespace IUMS.Tests
                 Assert.Equal("application/pdf", response.Content.Headers.ContentType?.MediaType);
                 bytes = response.Content.ReadAsByteArrayAsync().Result;
             }
-            var start = new ProcessStartInfo("pdftotext", "- -") { RedirectStandardInput = true, RedirectStandardOutput = true };
-            using var process = Process.Start(start);
-            process.StandardInput.BaseStream.Write(bytes);
-            process.StandardInput.Close();
-            var text = process.StandardOutput.ReadToEnd();
-            process.WaitForExit();
-            return text;
+            return Site.PdfText(bytes, "");
         }
 
         [Fact]
@@ -98,7 +91,7 @@ namespace IUMS.Tests
             Assert.Equal("A", r.GetProperty("gplvalue").GetString());
             Assert.Equal("Excellent", r.GetProperty("remarks").GetString());
             Assert.Equal("[]", site.Get(C + "Marksheet/get_result?STUDENT_ID=5999&SEMESTER_ID=1&YEAR=2025&LEVEL_ID=1"));
-            var src = System.Text.RegularExpressions.Regex.Match(site.Get(C + "Marksheet/Viewer?parameter=5001,1,2025,1"), "iframe src=\"([^\"]+)\"").Groups[1].Value;
+            var src = site.Frame(C + "Marksheet/Viewer?parameter=5001,1,2025,1");
             var bytes = site.GetBytes(src, "application/pdf");
             Assert.Contains("/Subtype /Image", System.Text.Encoding.ASCII.GetString(bytes));
             var text = Pdf(site, src);
@@ -180,7 +173,7 @@ namespace IUMS.Tests
         {
             var site = Site.As("t6user");
             site.Get(C + "TabulationSheetCont");
-            var src = System.Text.RegularExpressions.Regex.Match(site.Get(C + "TabulationSheetCont/Viewer?student_id=5001"), "iframe src=\"([^\"]+)\"").Groups[1].Value;
+            var src = site.Frame(C + "TabulationSheetCont/Viewer?student_id=5001");
             var text = Pdf(site, src);
             Assert.Contains("Tahmid Sixone", text);
             Assert.Contains("T6 Algebra", text);

@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.IO.Compression;
 using System.Net;
 using System.Text.RegularExpressions;
@@ -174,13 +173,7 @@ INSERT INTO ACA_SEMESTER_STD_COURSE (ID, SEMESTER_STUDENT_ID, COURSE_CODE, PROGR
         {
             Course(3606, 2, 0, 25, 52, 60, 21, 30, 32);
             var ex1 = Site.As("t4tex1");
-            var src = System.Text.RegularExpressions.Regex.Match(ex1.Get("/Exammarksentry/Viewer/3606"), "iframe src=\"([^\"]+)\"").Groups[1].Value;
-            var file = Path.GetTempFileName();
-            File.WriteAllBytes(file, ex1.GetBytes(src, "application/pdf"));
-            var process = Process.Start(new ProcessStartInfo("pdftotext", "-layout " + file + " -") { RedirectStandardOutput = true });
-            var text = process.StandardOutput.ReadToEnd();
-            process.WaitForExit();
-            File.Delete(file);
+            var text = Site.PdfText(ex1.GetBytes(ex1.Frame("/Exammarksentry/Viewer/3606"), "application/pdf"));
             Assert.Matches("T4TS1 +0 +52.00", text);
             Assert.Matches("T4TS2 +0 +30.00", text);
         }

@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.Text.Json;
 
 namespace IUMS.Tests
@@ -45,13 +44,7 @@ INSERT INTO ACA_SEMESTER_STD_COURSE (SEMESTER_STUDENT_ID, COURSE_CODE, PROGRAM_I
 
         static string Pdf(Site site, string url)
         {
-            var file = Path.GetTempFileName();
-            File.WriteAllBytes(file, site.GetBytes(url, "application/pdf"));
-            var process = Process.Start(new ProcessStartInfo("pdftotext", "-layout " + file + " -") { RedirectStandardOutput = true });
-            var text = process.StandardOutput.ReadToEnd();
-            process.WaitForExit();
-            File.Delete(file);
-            return text;
+            return Site.PdfText(site.GetBytes(url, "application/pdf"));
         }
 
         // Header from ReportPartial/TabulationHeader, then the body, then the committee from ReportPartial/ExamCommittee.

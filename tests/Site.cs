@@ -49,6 +49,23 @@ namespace IUMS.Tests
             return body;
         }
 
+        // The address a viewer page shows in its frame.
+        public string Frame(string url)
+        {
+            return Regex.Match(Get(url), "iframe src=\"([^\"]+)\"").Groups[1].Value;
+        }
+
+        public static string PdfText(byte[] pdf, string options = "-layout")
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllBytes(file, pdf);
+            using var process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", options + " " + file + " -") { RedirectStandardOutput = true });
+            var text = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            File.Delete(file);
+            return text;
+        }
+
         public static string Token(string html)
         {
             return Regex.Match(html, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"").Groups[1].Value;
