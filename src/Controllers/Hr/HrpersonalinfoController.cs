@@ -131,7 +131,7 @@ namespace DRAVATRO.Controllers.Hr
             {
                 ModelState.AddModelError("EMAIL", "Email Address Already Exist");
             }
-             decimal inc = Convert.ToDecimal(db.HR_PERSONALINFO.Max(x => x.ID)) + 1;
+             decimal inc = Convert.ToDecimal(db.HR_PERSONALINFO.Max(x => (decimal?)x.ID)) + 1;
             hr_personalinfo.ID = inc;
 
             var errorList = (from item in ModelState.Values

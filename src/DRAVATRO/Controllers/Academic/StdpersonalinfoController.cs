@@ -128,7 +128,7 @@ namespace DRAVATRO.Controllers.Academic
             {
 
                 // ID
-                decimal AUTO_ID = Convert.ToDecimal(db.ACADEMIC_STUDENT_PERSONAL.Max(x => x.ID)) + 1;
+                decimal AUTO_ID = Convert.ToDecimal(db.ACADEMIC_STUDENT_PERSONAL.Max(x => (decimal?)x.ID)) + 1;
                 aCADEMIC_STUDENT_PERSONAL.ID = AUTO_ID;
 
                 aCADEMIC_STUDENT_PERSONAL.STATUS = STATUS;
