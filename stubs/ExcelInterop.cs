@@ -9,6 +9,8 @@ namespace Microsoft.Office.Interop.Excel
     public class Application
     {
         public Workbooks Workbooks { get; } = new Workbooks();
+
+        public void Quit() { }
     }
 
     public class Workbooks

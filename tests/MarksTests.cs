@@ -64,6 +64,9 @@ INSERT INTO ACA_SEMESTER_STD_COURSE (ID, SEMESTER_STUDENT_ID, COURSE_CODE, PROGR
             Assert.Contains("3rd Semester", ex1.Get("/Exammarksentry/get_semester?LEVEL_ID=2"));
             Submit(ex1, "/Exammarksentry/Create/3600", "is_final=1", "ID[]=3700", "ID[]=3701", "INTERNAL_MARKS[]=25", "INTERNAL_MARKS[]=20", "FIRST_EXAMINER_MARKS[]=50", "FIRST_EXAMINER_MARKS[]=30");
             Assert.Equal(new[] { "1", "25.00", "50.00", "30.00" }, new[] { Col("IS_FINAL_FIRST_EXAMINER", 3700), Col("INTERNAL_MARKS", 3700), Col("FIRST_EXAMINER_MARKS", 3700), Col("FIRST_EXAMINER_MARKS", 3701) });
+            Submit(ex1, "/Exammarksentry/Create/3600", "is_final=1", "ID[]=3700", "FIRST_EXAMINER_MARKS[]=52.5", "INTERNAL_MARKS[]=24.5");
+            Assert.Equal(new[] { "24.50", "52.50" }, new[] { Col("INTERNAL_MARKS", 3700), Col("FIRST_EXAMINER_MARKS", 3700) });
+            Assert.Contains("value=\"52.5\"", ex1.Get("/Exammarksentry/Create/3600"));
             Submit(ex1, "/Exammarksentry/Create/3600", "is_final=2", "ID[]=3700", "FIRST_EXAMINER_MARKS[]=52", "INTERNAL_MARKS[]=25");
             Assert.Equal("2", Col("IS_FINAL_FIRST_EXAMINER", 3700));
             Assert.Contains("Submitted as final", ex1.Get("/Exammarksentry/Create/3600"));
@@ -74,6 +77,31 @@ INSERT INTO ACA_SEMESTER_STD_COURSE (ID, SEMESTER_STUDENT_ID, COURSE_CODE, PROGR
             Assert.Equal(new[] { "55.00", "25.00", "T4T-3600", "3600" }, new[] { Col("FIRST_EXAMINER_MARKS", 3700), Col("INTERNAL_MARKS", 3700), Col("COURSE_CODE", 3700), Col("SEMESTER_STUDENT_ID", 3700) });
             Submit(ex1, "/Exammarksentry/Delete/3701");
             Assert.Null(Col("ID", 3701));
+        }
+
+        [Fact]
+        public void Only_the_course_s_examiners_enter_edit_or_delete_its_marks_and_the_list_filters_all_of_their_courses()
+        {
+            Course(3607);
+            Site.Sql("UPDATE MASTER_COURSE SET SEMESTER_ID=2 WHERE ID=3607");
+            Site.User("t4tother", 3, 3600, 3600);
+            var other = Site.As("t4tother");
+            var ex1 = Site.As("t4tex1");
+            var ex2 = Site.As("t4tex2");
+            Assert.DoesNotContain("T4T-3607", ex2.Get("/Exammarksentry/Index?SEMESTER_ID=1"));
+            Assert.Contains("T4T-3607", ex2.Get("/Exammarksentry/Index?SEMESTER_ID=2"));
+            Assert.Equal(HttpStatusCode.NotFound, other.Http.GetAsync("/Exammarksentry/Create/999999").Result.StatusCode);
+            foreach (var (site, url, fields) in new[] {
+                (other, "/Exammarksentry/Create/3607", new[] { "examiner_no=1", "examinar_qty=2", "is_final=2", "ID[]=3770", "INTERNAL_MARKS[]=1", "FIRST_EXAMINER_MARKS[]=1" }),
+                (ex2, "/Exammarksentry/Create/3607", new[] { "examiner_no=1", "examinar_qty=2", "is_final=2", "ID[]=3770", "INTERNAL_MARKS[]=1", "FIRST_EXAMINER_MARKS[]=1" }),
+                (other, "/Exammarksentry/Edit/3770", new[] { "ID=3770", "COURSE_CODE=T4T-3607", "FIRST_EXAMINER_MARKS=1" }),
+                (ex1, "/Exammarksentry/Edit/3770", new[] { "ID=3770", "COURSE_CODE=T4T-ELSE", "FIRST_EXAMINER_MARKS=1" }),
+                (other, "/Exammarksentry/Delete/3770", new[] { "id=3770" }) })
+            {
+                var content = new FormUrlEncodedContent(fields.Select(x => x.Split('=', 2)).Select(x => KeyValuePair.Create(x[0], x[1])).Append(KeyValuePair.Create("__RequestVerificationToken", Site.Token(site.Get("/Exammarksentry/Importmarks")))));
+                Assert.Equal(HttpStatusCode.Forbidden, site.Http.PostAsync(url, content).Result.StatusCode);
+            }
+            Assert.Equal(new[] { "0.00", "0", "T4T-3607" }, new[] { Col("FIRST_EXAMINER_MARKS", 3770), Col("IS_FINAL_FIRST_EXAMINER", 3770), Col("COURSE_CODE", 3770) });
         }
 
         [Fact]
@@ -101,6 +129,31 @@ INSERT INTO ACA_SEMESTER_STD_COURSE (ID, SEMESTER_STUDENT_ID, COURSE_CODE, PROGR
             Submit(head, "/Compilemarks/Create/3602", "is_final=2");
             Assert.Equal(new[] { "25.00", "56.00", "81.00", "A+", "4.00", "2", "3.00" }, new[] { "INTERNAL_MARKS", "AVG_MARKS", "TOTAL_MARKS", "LETTER_GRADE", "GRADE_POINT", "IS_FINAL", "CREDIT_EARNED" }.Select(c => Col(c, 3720)));
             Assert.Equal(new[] { "21.00", "31.00", "52.00", "C+", "2.50", "2", "3.00" }, new[] { "INTERNAL_MARKS", "AVG_MARKS", "TOTAL_MARKS", "LETTER_GRADE", "GRADE_POINT", "IS_FINAL", "CREDIT_EARNED" }.Select(c => Col(c, 3721)));
+        }
+
+        [Fact]
+        public void Compiling_touches_only_rows_of_the_head_s_committee_and_empty_selections_show_nothing()
+        {
+            Course(3608, 2, 0, 25, 52, 60, 21, 30, 32);
+            Course(3609);
+            Site.Sql("UPDATE ACA_SEMESTER_STD_COURSE SET PROGRAM_ID=3601, IS_SPL=1 WHERE ID=3780; DELETE FROM ACA_SEMESTER_STD_COURSE WHERE ID IN (3790, 3791)");
+            var head = Site.As("t4thead");
+            var token = Site.Token(head.Get("/Compilemarks/Create/3608"));
+            foreach (var url in new[] { "/Compilemarks/Create/3608", "/Supplementary/CompileSupmarks/Create/3608" })
+            {
+                var content = new FormUrlEncodedContent(new Dictionary<string, string> { ["is_final"] = "2", ["ID[]"] = "3780", ["avg_marks[]"] = "56", ["total_marks[]"] = "81", ["INTERNAL_MARKS[]"] = "25", ["THIRD_EXAMINER_NEED[]"] = "0", ["__RequestVerificationToken"] = token });
+                Assert.Equal(HttpStatusCode.Forbidden, head.Http.PostAsync(url, content).Result.StatusCode);
+            }
+            Assert.Equal(new[] { "0", "", "", "0" }, new[] { "IS_FINAL", "TOTAL_MARKS", "LETTER_GRADE", "IS_SUPPLE_FINAL" }.Select(c => Col(c, 3780)));
+            Assert.DoesNotContain("T4T-3602", head.Get("/Compilemarks/get_courses?SEMESTER_ID=2"));
+            Assert.DoesNotContain("T4T-3604", head.Get("/Supplementary/CompileSupmarks/get_courses?SEMESTER_ID=2"));
+            Assert.Equal(HttpStatusCode.NotFound, head.Http.GetAsync("/Compilemarks/Create/999999").Result.StatusCode);
+            Assert.Equal(HttpStatusCode.NotFound, head.Http.GetAsync("/Supplementary/CompileSupmarks/Create/999999").Result.StatusCode);
+            Assert.Contains("T4T-3609", head.Get("/Compilemarks/Create/3609"));
+            Assert.Contains("T4T-3609", head.Get("/Supplementary/CompileSupmarks/Create/3609"));
+            var ex1 = Site.As("t4tex1");
+            foreach (var url in new[] { "/Compilemarks/Index", "/Compilemarks/get_courses", "/Supplementary/CompileSupmarks/Index", "/Supplementary/CompileSupmarks/get_courses" })
+                Assert.DoesNotContain("T4T-", ex1.Get(url));
         }
 
         [Fact]
@@ -141,7 +194,10 @@ INSERT INTO ACA_SEMESTER_STD_COURSE (ID, SEMESTER_STUDENT_ID, COURSE_CODE, PROGR
             Course(3605);
             var ex1 = Site.As("t4tex1");
             Assert.Contains("Please select file", Upload(ex1, 3605, new byte[0]));
-            Upload(ex1, 3605, Xlsx(new[] { "STUDENT_ID", "INTERNAL_MARKS", "FIRST_EXAMINER_MARKS" }, new[] { "T4TS1", "24", "40" }, new[] { "T4TS2", "18", "20" }));
+            var workbook = Xlsx(new[] { "STUDENT_ID", "INTERNAL_MARKS", "FIRST_EXAMINER_MARKS" }, new[] { "T4TS1", "24", "40" }, new[] { "T4TS9", "11", "11" }, new[] { "T4TS2", "18", "20" });
+            Assert.False(ex1.Http.PostAsync("/Exammarksentry/Importmarks/3605", Form(workbook)).Result.IsSuccessStatusCode);
+            Assert.Equal("0.00", Col("FIRST_EXAMINER_MARKS", 3750));
+            Upload(ex1, 3605, workbook);
             Upload(Site.As("t4tex2"), 3605, Xlsx(new[] { "STUDENT_ID", "SECOND_EXAMINER_MARKS" }, new[] { "T4TS1", "44" }, new[] { "T4TS2", "50" }));
             Assert.Equal(new[] { "24.00", "40.00", "44.00", "18.00", "20.00", "50.00" },
                 new[] { 3750, 3751 }.SelectMany(r => new[] { Col("INTERNAL_MARKS_FIRST_EXAMINER", r), Col("FIRST_EXAMINER_MARKS", r), Col("SECOND_EXAMINER_MARKS", r) }));
@@ -149,9 +205,16 @@ INSERT INTO ACA_SEMESTER_STD_COURSE (ID, SEMESTER_STUDENT_ID, COURSE_CODE, PROGR
 
         static string Upload(Site site, int course, byte[] file)
         {
+            var content = Form(file);
+            content.Add(new StringContent(Site.Token(site.Get("/Exammarksentry/Importmarks/" + course))), "__RequestVerificationToken");
+            return site.Send("/Exammarksentry/Importmarks/" + course, content);
+        }
+
+        static MultipartFormDataContent Form(byte[] file)
+        {
             var content = new MultipartFormDataContent();
             if (file.Length > 0) content.Add(new ByteArrayContent(file), "file", "marks.xlsx"); else content.Add(new StringContent(""), "file");
-            return site.Send("/Exammarksentry/Importmarks/" + course, content);
+            return content;
         }
 
         static byte[] Xlsx(params string[][] rows)

@@ -69,6 +69,10 @@ namespace DRAVATRO.Areas.Supplementary.Controllers
              ViewData["exam_year"] = list_years;
             
              var ex_committee = db.ACA_EXAM_COMMITTEE.Where(x => x.COMMITTEE_HEAD == username && x.STATUS == 1).FirstOrDefault();
+             if (ex_committee == null)
+             {
+                 return View(new System.Collections.Generic.List<ExammarksModel>().ToPagedList(i ?? 1, pageSize));
+             }
              var result = db.Database.SqlQuery<ExammarksModel>(" SELECT MIN(T2.ORDER_BY) AS ORDER_BY,MIN(T2.ID) AS ID,T2.COURSE_CODE,MAX(T2.COURSE_NAME) AS COURSE_NAME,MAX(T3.PROGRAM_NAME) AS PROGRAM_NAME,MAX(CASE WHEN T4.IS_FINAL_FIRST_EXAMINER = 2 THEN 'Submited' ELSE 'Pending' END) AS FIRST_EXAMINER_STATUS, MIN(CASE WHEN T4.IS_FINAL_SECOND_EXAMINER = 2 THEN 'Submited' ELSE 'Pending' END) AS SECOND_EXAMINER_STATUS, MIN(CASE WHEN T4.IS_FINAL_THIRD_EXAMINER = 2 THEN 'Submited' ELSE 'Pending' END) AS THIRD_EXAMINER_STATUS FROM MASTER_SECTION_COURSE T1 INNER JOIN MASTER_COURSE T2 ON T1.COURSE_CODE = T2.COURSE_CODE INNER JOIN ACA_SEMESTER_STD_COURSE T4 ON T1.COURSE_CODE = T4.COURSE_CODE AND T4.YEAR = T1.YEAR AND T2.PROGRAM_ID = T4.PROGRAM_ID INNER JOIN MASTER_ACADEMIC_PROGRAM T3 ON T2.PROGRAM_ID = T3.ID WHERE T2.PROGRAM_ID={0} AND T1.IS_SUPPLE=1 AND T2.YEAR={1} GROUP BY T2.COURSE_CODE ORDER BY ORDER_BY ASC", ex_committee.PROGRAM_ID, ex_committee.YEAR).ToList();
             
              return View(result.ToPagedList(i ?? 1, pageSize));
@@ -93,6 +97,10 @@ namespace DRAVATRO.Areas.Supplementary.Controllers
              ViewBag.examinar_no = 1;
 
              var courses = db.Database.SqlQuery<ExammarksModel>(" SELECT T1.ID,T1.EXAMINER_QTY,T1.INTERNAL_MARKS,T1.THEORY_MARKS,T1.COURSE_TYPE,T1.FULL_MARKS,T1.COURSE_CODE,T1.COURSE_NAME,T2.PROGRAM_NAME,T3.SEMESTER_NAME,T1.YEAR FROM MASTER_COURSE T1 INNER JOIN MASTER_SEMESTER T3 ON T1.SEMESTER_ID=T3.ID INNER JOIN MASTER_ACADEMIC_PROGRAM T2 ON T1.PROGRAM_ID=T2.ID WHERE T1.ID={0} AND T1.FACULTY_ID={1} AND T1.DEPARTMENT_ID={2} AND T1.PROGRAM_ID={3} ", id, faculty_id, dept_id, program_id).FirstOrDefault();
+             if (courses == null)
+             {
+                 return HttpNotFound();
+             }
              var course_code = "";
              int year = 0;
              if (courses != null)
@@ -105,12 +113,12 @@ namespace DRAVATRO.Areas.Supplementary.Controllers
              ViewBag.course_details = courses;
 
              var exam_markes = db.Database.SqlQuery<ExammarksModel>(" SELECT T1.ID,T1.THIRD_EXAMINER_NEED,T1.COURSE_CODE,T1.IS_FINAL,T1.IS_FINAL_FIRST_EXAMINER,T1.IS_FINAL_SECOND_EXAMINER,T1.IS_FINAL_THIRD_EXAMINER,T1.FIRST_EXAMINER_MARKS,T1.INTERNAL_MARKS,T1.SECOND_EXAMINER_MARKS,T1.THIRD_EXAMINER_MARKS,T2.STUDENT_ID FROM ACA_SEMESTER_STD_COURSE T1 INNER JOIN ACA_SEMESTER_OFFER_STD T2 ON T1.SEMESTER_STUDENT_ID=T2.ID WHERE T1.COURSE_CODE={0} AND T1.IS_SPL=1 AND T1.YEAR={1}", course_code, year).ToList();
-             var final_compile = db.ACA_SEMESTER_STD_COURSE.FirstOrDefault(x => x.COURSE_CODE == course_code && x.THIRD_EXAMINER_NEED == 1);
+             var final_compile = db.ACA_SEMESTER_STD_COURSE.FirstOrDefault(x => x.COURSE_CODE == course_code && x.YEAR == year && x.THIRD_EXAMINER_NEED == 1);
 
-             ViewBag.final_compile = exam_markes[0].IS_FINAL;
-             ViewBag.first_examiner_final = Convert.ToInt32(exam_markes[0].IS_FINAL_FIRST_EXAMINER);
-             ViewBag.second_examiner_final = Convert.ToInt32(exam_markes[0].IS_FINAL_SECOND_EXAMINER);
-             ViewBag.third_examiner_final = Convert.ToInt32(exam_markes[0].IS_FINAL_THIRD_EXAMINER);
+             ViewBag.final_compile = exam_markes.FirstOrDefault()?.IS_FINAL;
+             ViewBag.first_examiner_final = Convert.ToInt32(exam_markes.FirstOrDefault()?.IS_FINAL_FIRST_EXAMINER);
+             ViewBag.second_examiner_final = Convert.ToInt32(exam_markes.FirstOrDefault()?.IS_FINAL_SECOND_EXAMINER);
+             ViewBag.third_examiner_final = Convert.ToInt32(exam_markes.FirstOrDefault()?.IS_FINAL_THIRD_EXAMINER);
 
              if (final_compile != null)
              {
@@ -160,13 +168,24 @@ namespace DRAVATRO.Areas.Supplementary.Controllers
              //get count for keys 
              int count = keys.Count();
 
+             string username = Session["username"].ToString();
+             var ex_committee = db.ACA_EXAM_COMMITTEE.Where(x => x.COMMITTEE_HEAD == username && x.STATUS == 1).FirstOrDefault();
+             if (ex_committee == null)
+             {
+                 return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
+             }
+
              if (ModelState.IsValid)
              {
                  for (int i = 0; i < count; i++)
                  {
                      aCA_SEMESTER_STD_COURSE.ID = Convert.ToInt32(keys[i].ToString().Trim());
 
-                     var update_marks = db.ACA_SEMESTER_STD_COURSE.Where(c => c.ID == aCA_SEMESTER_STD_COURSE.ID).FirstOrDefault();
+                     var update_marks = db.ACA_SEMESTER_STD_COURSE.Where(c => c.ID == aCA_SEMESTER_STD_COURSE.ID && c.PROGRAM_ID == ex_committee.PROGRAM_ID && c.YEAR == ex_committee.YEAR).FirstOrDefault();
+                     if (update_marks == null)
+                     {
+                         return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
+                     }
                      update_marks.SUPL_AVG_MARKS = Convert.ToInt32(pass[i].ToString().Trim());
                      update_marks.IS_SUPPLE_FINAL = is_final;
                      update_marks.SUPL_INTERNAL_MARKS = internal_m[i].ToString().Trim(); ;
@@ -210,7 +229,11 @@ namespace DRAVATRO.Areas.Supplementary.Controllers
              int year = Convert.ToInt32(Request["YEAR"]);
 
              var ex_committee = db.ACA_EXAM_COMMITTEE.Where(x => x.COMMITTEE_HEAD == username && x.STATUS == 1).FirstOrDefault();
-             var result = db.Database.SqlQuery<ExammarksModel>(" SELECT MIN(T2.ORDER_BY) AS ORDER_BY,MIN(T2.ID) AS ID,T2.COURSE_CODE,MAX(T2.COURSE_NAME) AS COURSE_NAME,MAX(T3.PROGRAM_NAME) AS PROGRAM_NAME,MAX(CASE WHEN T4.IS_FINAL_FIRST_EXAMINER = 2 THEN 'Submited' ELSE 'Pending' END) AS FIRST_EXAMINER_STATUS, MIN(CASE WHEN T4.IS_FINAL_SECOND_EXAMINER = 2 THEN 'Submited' ELSE 'Pending' END) AS SECOND_EXAMINER_STATUS, MIN(CASE WHEN T4.IS_FINAL_THIRD_EXAMINER = 2 THEN 'Submited' ELSE 'Pending' END) AS THIRD_EXAMINER_STATUS FROM MASTER_SECTION_COURSE T1 INNER JOIN MASTER_COURSE T2 ON T1.COURSE_CODE = T2.COURSE_CODE INNER JOIN ACA_SEMESTER_STD_COURSE T4 ON T1.COURSE_CODE = T4.COURSE_CODE AND T4.YEAR = T1.YEAR AND T2.PROGRAM_ID = T4.PROGRAM_ID INNER JOIN MASTER_ACADEMIC_PROGRAM T3 ON T2.PROGRAM_ID = T3.ID WHERE T2.PROGRAM_ID={0} AND T1.IS_SUPPLE=1 AND T2.YEAR={1} GROUP BY T2.COURSE_CODE ORDER BY ORDER_BY ASC", ex_committee.PROGRAM_ID, ex_committee.YEAR).ToList();
+             if (ex_committee == null)
+             {
+                 return Json(new System.Collections.Generic.List<ExammarksModel>(), JsonRequestBehavior.AllowGet);
+             }
+             var result = db.Database.SqlQuery<ExammarksModel>(" SELECT MIN(T2.ORDER_BY) AS ORDER_BY,MIN(T2.ID) AS ID,T2.COURSE_CODE,MAX(T2.COURSE_NAME) AS COURSE_NAME,MAX(T3.PROGRAM_NAME) AS PROGRAM_NAME,MAX(CASE WHEN T4.IS_FINAL_FIRST_EXAMINER = 2 THEN 'Submited' ELSE 'Pending' END) AS FIRST_EXAMINER_STATUS, MIN(CASE WHEN T4.IS_FINAL_SECOND_EXAMINER = 2 THEN 'Submited' ELSE 'Pending' END) AS SECOND_EXAMINER_STATUS, MIN(CASE WHEN T4.IS_FINAL_THIRD_EXAMINER = 2 THEN 'Submited' ELSE 'Pending' END) AS THIRD_EXAMINER_STATUS FROM MASTER_SECTION_COURSE T1 INNER JOIN MASTER_COURSE T2 ON T1.COURSE_CODE = T2.COURSE_CODE INNER JOIN ACA_SEMESTER_STD_COURSE T4 ON T1.COURSE_CODE = T4.COURSE_CODE AND T4.YEAR = T1.YEAR AND T2.PROGRAM_ID = T4.PROGRAM_ID INNER JOIN MASTER_ACADEMIC_PROGRAM T3 ON T2.PROGRAM_ID = T3.ID WHERE T2.PROGRAM_ID={0} AND T1.IS_SUPPLE=1 AND T2.YEAR={1} AND {2} IN (0, T2.FACULTY_ID) AND {3} IN (0, T2.DEPARTMENT_ID) AND {4} IN (0, T2.PROGRAM_ID) AND {5} IN (0, T2.SEMESTER_ID) AND {6} IN (0, T2.YEAR) GROUP BY T2.COURSE_CODE ORDER BY ORDER_BY ASC", ex_committee.PROGRAM_ID, ex_committee.YEAR, faculty_id, dept_id, program_id, semester_id, year).ToList();
              return Json(result, JsonRequestBehavior.AllowGet);
          }
        

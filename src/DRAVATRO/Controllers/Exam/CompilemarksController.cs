@@ -48,6 +48,10 @@ namespace DRAVATRO.Controllers.Exam
             SelectList exam_year = new SelectList(db.MASTER_YEAR.ToList(), "YEAR_NAME", "YEAR_NAME");
             ViewData["exam_year"] = exam_year.OrderByDescending(x => x.Value);
             var committee = db.ACA_EXAM_COMMITTEE.Where(x => x.COMMITTEE_HEAD == cst.username && x.STATUS == 1).FirstOrDefault();
+            if (committee == null)
+            {
+                return View(new List<ExammarksModel>().ToPagedList(i ?? 1, pageSize));
+            }
 
             var exam_marks = db.Database.SqlQuery<ExammarksModel>(
                     " SELECT MIN(T2.ORDER_BY) AS ORDER_BY,MIN(T2.ID) AS ID,T2.COURSE_CODE,MAX(T2.COURSE_NAME) AS COURSE_NAME,MAX(T3.PROGRAM_NAME) AS PROGRAM_NAME," +
@@ -74,6 +78,11 @@ namespace DRAVATRO.Controllers.Exam
               " FROM MASTER_COURSE T1 INNER JOIN MASTER_SEMESTER T3 ON T1.SEMESTER_ID=T3.ID INNER JOIN MASTER_ACADEMIC_PROGRAM T2 ON T1.PROGRAM_ID=T2.ID WHERE T1.ID="+id+" AND T1.FACULTY_ID='"+cst.faculty_id+"' " +
               " AND T1.DEPARTMENT_ID='"+cst.dept_id+"' AND T1.PROGRAM_ID='"+cst.program_id+"' ").FirstOrDefault();
 
+            if (course == null)
+            {
+                return HttpNotFound();
+            }
+
             int year = 0;
             if (course != null)
             {
@@ -90,12 +99,12 @@ namespace DRAVATRO.Controllers.Exam
                 " FROM ACA_SEMESTER_STD_COURSE T1 INNER JOIN ACA_SEMESTER_OFFER_STD T2 ON T1.SEMESTER_STUDENT_ID=T2.ID"+
                 " WHERE T1.COURSE_CODE=@p0 AND T1.YEAR=@p1", course_code, year).ToList();
 
-            var update_marks = db.ACA_SEMESTER_STD_COURSE.Where(x => x.COURSE_CODE == course_code && x.THIRD_EXAMINER_NEED == 1).FirstOrDefault();
+            var update_marks = db.ACA_SEMESTER_STD_COURSE.Where(x => x.COURSE_CODE == course_code && x.YEAR == year && x.THIRD_EXAMINER_NEED == 1).FirstOrDefault();
 
-            ViewBag.final_compile = sem_std_course[0].IS_FINAL;
-            ViewBag.first_examiner_final = Convert.ToInt32(sem_std_course[0].IS_FINAL_FIRST_EXAMINER);
-            ViewBag.second_examiner_final = Convert.ToInt32(sem_std_course[0].IS_FINAL_SECOND_EXAMINER);
-            ViewBag.third_examiner_final = Convert.ToInt32(sem_std_course[0].IS_FINAL_THIRD_EXAMINER);
+            ViewBag.final_compile = sem_std_course.FirstOrDefault()?.IS_FINAL;
+            ViewBag.first_examiner_final = Convert.ToInt32(sem_std_course.FirstOrDefault()?.IS_FINAL_FIRST_EXAMINER);
+            ViewBag.second_examiner_final = Convert.ToInt32(sem_std_course.FirstOrDefault()?.IS_FINAL_SECOND_EXAMINER);
+            ViewBag.third_examiner_final = Convert.ToInt32(sem_std_course.FirstOrDefault()?.IS_FINAL_THIRD_EXAMINER);
 
             if (update_marks != null)
             {
@@ -131,13 +140,24 @@ namespace DRAVATRO.Controllers.Exam
             string[] third_examiner_list = THIRD_EXAMINER_NEED.Split(",".ToArray());
             int id_count = id_list.Count();
 
+            string username = Session["username"].ToString();
+            var committee = db.ACA_EXAM_COMMITTEE.Where(x => x.COMMITTEE_HEAD == username && x.STATUS == 1).FirstOrDefault();
+            if (committee == null)
+            {
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
+            }
+
             if (ModelState.IsValid)
             {
                 for (int i = 0; i < id_count; i++)
                 {
                     aCA_SEMESTER_STD_COURSE.ID = Convert.ToInt32(id_list[i].ToString().Trim());
 
-                    var update_marks = db.ACA_SEMESTER_STD_COURSE.Where(C => C.ID == aCA_SEMESTER_STD_COURSE.ID).FirstOrDefault();
+                    var update_marks = db.ACA_SEMESTER_STD_COURSE.Where(C => C.ID == aCA_SEMESTER_STD_COURSE.ID && C.PROGRAM_ID == committee.PROGRAM_ID && C.YEAR == committee.YEAR).FirstOrDefault();
+                    if (update_marks == null)
+                    {
+                        return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
+                    }
                     update_marks.AVG_MARKS = Convert.ToInt32(avg_list[i].ToString().Trim());
                     update_marks.IS_FINAL = is_final;
                     update_marks.INTERNAL_MARKS = Convert.ToInt32(intl_list[i].ToString().Trim());
@@ -179,6 +199,10 @@ namespace DRAVATRO.Controllers.Exam
 
             //check exam committe created or not
             var committee = db.ACA_EXAM_COMMITTEE.Where(x => x.COMMITTEE_HEAD == cst.username && x.STATUS == 1).FirstOrDefault();
+            if (committee == null)
+            {
+                return Json(new List<ExammarksModel>(), JsonRequestBehavior.AllowGet);
+            }
             var exam_marks = db.Database.SqlQuery<ExammarksModel>(
               " SELECT MIN(T2.ORDER_BY) AS ORDER_BY,MIN(T2.ID) AS ID,T2.COURSE_CODE,MAX(T2.COURSE_NAME) AS COURSE_NAME,MAX(T3.PROGRAM_NAME) AS PROGRAM_NAME," +
               " MAX(CASE WHEN T4.IS_FINAL_FIRST_EXAMINER = 2 THEN 'Submited' ELSE 'Pending' END) AS FIRST_EXAMINER_STATUS, "+
@@ -186,7 +210,9 @@ namespace DRAVATRO.Controllers.Exam
               " MIN(CASE WHEN T4.IS_FINAL_THIRD_EXAMINER = 2 THEN 'Submited' ELSE 'Pending' END) AS THIRD_EXAMINER_STATUS " +
               " FROM MASTER_SECTION_COURSE T1 INNER JOIN MASTER_COURSE T2 ON T1.COURSE_CODE = T2.COURSE_CODE " +
               " INNER JOIN ACA_SEMESTER_STD_COURSE T4 ON T1.COURSE_CODE = T4.COURSE_CODE AND T4.YEAR = T1.YEAR AND T2.PROGRAM_ID = T4.PROGRAM_ID " +
-              " INNER JOIN MASTER_ACADEMIC_PROGRAM T3 ON T2.PROGRAM_ID = T3.ID WHERE T2.PROGRAM_ID=" + committee.PROGRAM_ID + " AND T2.YEAR=" + committee.YEAR + " GROUP BY T2.COURSE_CODE ORDER BY ORDER_BY ASC").ToList();
+              " INNER JOIN MASTER_ACADEMIC_PROGRAM T3 ON T2.PROGRAM_ID = T3.ID WHERE T2.PROGRAM_ID=" + committee.PROGRAM_ID + " AND T2.YEAR=" + committee.YEAR +
+              " AND " + faculty_id + " IN (0, T2.FACULTY_ID) AND " + dept_id + " IN (0, T2.DEPARTMENT_ID) AND " + program_id + " IN (0, T2.PROGRAM_ID) AND " + semester_id + " IN (0, T2.SEMESTER_ID) AND " + year + " IN (0, T2.YEAR)" +
+              " GROUP BY T2.COURSE_CODE ORDER BY ORDER_BY ASC").ToList();
             
             return Json(exam_marks, JsonRequestBehavior.AllowGet);
         }

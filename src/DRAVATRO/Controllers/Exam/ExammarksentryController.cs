@@ -94,7 +94,7 @@ namespace DRAVATRO.Controllers.Exam
 
             condi = WHERE1 + WHERE3 + WHERE4;
 
-            var student = db.Database.SqlQuery<ExammarksModel>(" SELECT T2.ID,T2.COURSE_CODE,T2.COURSE_NAME FROM MASTER_SECTION_COURSE T1 INNER JOIN MASTER_COURSE T2 ON T1.COURSE_CODE=T2.COURSE_CODE WHERE T1.MAIN_TEACHER LIKE {0} OR T1.SUB_TEACHER LIKE {1} OR SUB_TEACHER_2 LIKE {2}" + condi, query_params.ToArray()).ToList();
+            var student = db.Database.SqlQuery<ExammarksModel>(" SELECT T2.ID,T2.COURSE_CODE,T2.COURSE_NAME FROM MASTER_SECTION_COURSE T1 INNER JOIN MASTER_COURSE T2 ON T1.COURSE_CODE=T2.COURSE_CODE WHERE (T1.MAIN_TEACHER LIKE {0} OR T1.SUB_TEACHER LIKE {1} OR SUB_TEACHER_2 LIKE {2})" + condi, query_params.ToArray()).ToList();
             IPagedList<ExammarksModel> reg_list = student.ToPagedList(i ?? 1, size);
             return View(reg_list);
 
@@ -126,6 +126,10 @@ namespace DRAVATRO.Controllers.Exam
             int is_final = 0;
 
             var course_details = db.Database.SqlQuery<ExammarksModel>(" SELECT T1.EXAMINER_QTY,T1.INTERNAL_MARKS,T1.THEORY_MARKS,T1.COURSE_TYPE,T1.FULL_MARKS,T1.ID,T1.COURSE_CODE,T1.COURSE_NAME,T2.PROGRAM_NAME,T3.SEMESTER_NAME,T1.YEAR,T4.MAIN_TEACHER,T4.SUB_TEACHER,T4.SUB_TEACHER_2 FROM MASTER_COURSE T1  INNER JOIN MASTER_SEMESTER T3 ON T1.SEMESTER_ID=T3.ID  INNER JOIN MASTER_ACADEMIC_PROGRAM T2 ON T1.PROGRAM_ID=T2.ID INNER JOIN MASTER_SECTION_COURSE T4 ON T1.COURSE_CODE=T4.COURSE_CODE WHERE T1.ID='" + id + "' ").FirstOrDefault();
+            if (course_details == null)
+            {
+                return HttpNotFound();
+            }
             if (course_details.SUB_TEACHER_2 == user_name) { need_3rd = 1; }
 
             var COURSE_CODE = course_details.COURSE_CODE;
@@ -136,17 +140,17 @@ namespace DRAVATRO.Controllers.Exam
             if (course_details.MAIN_TEACHER == user_name)
             {
                 examiner_no = 1;
-                is_final = student_list[0].IS_FINAL_FIRST_EXAMINER;
+                is_final = student_list.FirstOrDefault()?.IS_FINAL_FIRST_EXAMINER ?? 0;
             }
             else if (course_details.SUB_TEACHER == user_name)
             {
                 examiner_no = 2;
-                is_final = student_list[0].IS_FINAL_SECOND_EXAMINER;
+                is_final = student_list.FirstOrDefault()?.IS_FINAL_SECOND_EXAMINER ?? 0;
             }
             else if (course_details.SUB_TEACHER_2 == user_name)
             {
                 examiner_no = 3;
-                is_final = student_list[0].IS_FINAL_THIRD_EXAMINER;
+                is_final = student_list.FirstOrDefault()?.IS_FINAL_THIRD_EXAMINER ?? 0;
             }
             
             ViewBag.examinar_no = examiner_no;
@@ -218,38 +222,42 @@ namespace DRAVATRO.Controllers.Exam
                 {
                     aCA_SEMESTER_STD_COURSE.ID = Convert.ToInt32(ID_LIST[i].ToString().Trim());
                     var data = db.ACA_SEMESTER_STD_COURSE.Where(c => c.ID == aCA_SEMESTER_STD_COURSE.ID).FirstOrDefault();
+                    if (data == null || !is_examiner(data.COURSE_CODE, examiner_no))
+                    {
+                        return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
+                    }
 
                     if (examinar_qty == 3 && examiner_no == 1)
                     {
-                        aCA_SEMESTER_STD_COURSE.INTERNAL_MARKS_FIRST_EXAMINER = Convert.ToInt32(INTERNAL_MARKS1_LIST[i].ToString().Trim());
+                        aCA_SEMESTER_STD_COURSE.INTERNAL_MARKS_FIRST_EXAMINER = Convert.ToDecimal(INTERNAL_MARKS1_LIST[i].ToString().Trim());
                         data.INTERNAL_MARKS_FIRST_EXAMINER = aCA_SEMESTER_STD_COURSE.INTERNAL_MARKS_FIRST_EXAMINER;
                     }
                     else if (examinar_qty == 3 && examiner_no == 2)
                     {
-                        data.INTERNAL_MARKS_SECOND_EXAMINER = Convert.ToInt32(INTERNAL_MARKS2_LIST[i].ToString().Trim());
+                        data.INTERNAL_MARKS_SECOND_EXAMINER = Convert.ToDecimal(INTERNAL_MARKS2_LIST[i].ToString().Trim());
                     }
                     else if (examiner_no == 1)
                     {
-                        data.INTERNAL_MARKS = Convert.ToInt32(INTERNAL_MARKS_LIST[i].ToString().Trim());
+                        data.INTERNAL_MARKS = Convert.ToDecimal(INTERNAL_MARKS_LIST[i].ToString().Trim());
                     }
 
                     if (examiner_no == 1)
                     {
                        data.IS_FINAL_FIRST_EXAMINER = is_final;
-                       data.FIRST_EXAMINER_MARKS = Convert.ToInt32(FIRST_EXAMINER_MARKS_LIST[i].ToString().Trim());
+                       data.FIRST_EXAMINER_MARKS = Convert.ToDecimal(FIRST_EXAMINER_MARKS_LIST[i].ToString().Trim());
                      
                     }
                     else if (examiner_no == 2)
                     {
                         data.IS_FINAL_SECOND_EXAMINER = is_final;
                       
-                        data.SECOND_EXAMINER_MARKS = Convert.ToInt32(SECOND_EXAMINER_MARKS_LIST[i].ToString().Trim());
+                        data.SECOND_EXAMINER_MARKS = Convert.ToDecimal(SECOND_EXAMINER_MARKS_LIST[i].ToString().Trim());
                        
                     }
                     else if (examiner_no == 3)
                     {
                         data.IS_FINAL_THIRD_EXAMINER = is_final;
-                        data.THIRD_EXAMINER_MARKS = Convert.ToInt32(THIRD_EXAMINER_MARKS_LIST[i].ToString().Trim());
+                        data.THIRD_EXAMINER_MARKS = Convert.ToDecimal(THIRD_EXAMINER_MARKS_LIST[i].ToString().Trim());
                     }
                      
                     db.SaveChanges();
@@ -279,6 +287,11 @@ namespace DRAVATRO.Controllers.Exam
         [ValidateAntiForgeryToken]
         public ActionResult Edit([Bind(Include = "ID,SEMESTER_STUDENT_ID,COURSE_CODE,COURSE_REGISTRATION_DATE,COURSE_TYPE,SUPL_INTERNAL_MARKS,FINAL_MARK,QUIZ_TEST,CLASS_TEST,ATTENDANCE,BEHAVIOR,PRESENTATION,ASSIGNMENT,LAB_TEST,PROJECT,PERFORMANCE,THEORETICAL,PRATICAL,OTHER,EXTERNAL_THESIS_EVALUTION,SUPERVISOR_THESIS_EVALUTION,REPORTED,REMARKS,SESSIONAL_FINAL,IS_FINAL,TOTAL_MARKS,LETTER_GRADE,GRADE_POINT,CREDIT_EARNED,STATUS,CREDIT_ATTEMPED,HEAD_STATUS,DEAN_STATUS,SECRETARY_STATUS,VC_STATUS,TOTAL_DAYS,PRESENT,ABSENT,IS_ATT_FINAL,PROGRAM_ID,SEMESTER_ID,YEAR,SESSION_ID,BATCH_ID,LEVEL_ID,SCHEDULE_ID,SECTION_ID,APPROVE,IS_SPL,IS_SPL_FINAL,SPL_HEAD,SPL_DEAN,IS_SPL_PUBLISH,IS_SUPPLE,IS_SUPPLE_FINAL,SUPPLE_HEAD,SUPPLE_DEAN,IS_SUPPLE_PUBLISH,SPL_SEC,IMP_RTK_STATUS,IS_FINAL_FIRST_EXAMINER,INTERNAL_MARKS,FIRST_EXAMINER_MARKS,SECOND_EXAMINER_MARKS,IS_FINAL_SECOND_EXAMINER,THIRD_EXAMINER_MARKS,AVG_MARKS,THIRD_EXAMINER_NEED,IS_FINAL_THIRD_EXAMINER,FIRST_SUPL_MARKS,SECOND_SUPL_MARKS,THIRD_SUPL_MARKS,IS_FINAL_FIRST_SUPLI,IS_FINAL_SECOND_SUPLI,IS_FINAL_THIRD_SUPLI,MID_TERM_MARK,TOTAL_MARKS_SUPL,LETTER_GRADE_SUPL,GRADE_POINT_SUPL,CREDIT_EARNED_SUPL,INTERNAL_MARKS_SECOND_EXAMINER,INTERNAL_MARKS_FIRST_EXAMINER")] ACA_SEMESTER_STD_COURSE aCA_SEMESTER_STD_COURSE)
         {
+            var stored_course_code = db.ACA_SEMESTER_STD_COURSE.Where(c => c.ID == aCA_SEMESTER_STD_COURSE.ID).Select(c => c.COURSE_CODE).FirstOrDefault();
+            if (stored_course_code == null || !is_examiner(stored_course_code, 0) || !is_examiner(aCA_SEMESTER_STD_COURSE.COURSE_CODE, 0))
+            {
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
+            }
             if (ModelState.IsValid)
             {
                 db.Entry(aCA_SEMESTER_STD_COURSE).State = System.Data.Entity.EntityState.Modified;
@@ -307,9 +320,24 @@ namespace DRAVATRO.Controllers.Exam
         public ActionResult DeleteConfirmed(decimal id)
         {
             ACA_SEMESTER_STD_COURSE aCA_SEMESTER_STD_COURSE = db.ACA_SEMESTER_STD_COURSE.Find(id);
+            if (aCA_SEMESTER_STD_COURSE == null)
+            {
+                return HttpNotFound();
+            }
+            if (!is_examiner(aCA_SEMESTER_STD_COURSE.COURSE_CODE, 0))
+            {
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
+            }
             db.ACA_SEMESTER_STD_COURSE.Remove(aCA_SEMESTER_STD_COURSE);
             db.SaveChanges();
             return RedirectToAction("Index");
+        }
+
+        // The logged-in user examines the course as examiner examiner_no (1, 2 or 3), or as any of them when it is 0.
+        private bool is_examiner(string course_code, int examiner_no)
+        {
+            string user_name = Session["username"].ToString();
+            return db.MASTER_SECTION_COURSE.Any(s => s.COURSE_CODE == course_code && ((examiner_no == 0 || examiner_no == 1) && s.MAIN_TEACHER == user_name || (examiner_no == 0 || examiner_no == 2) && s.SUB_TEACHER == user_name || (examiner_no == 0 || examiner_no == 3) && s.SUB_TEACHER_2 == user_name));
         }
 
         public IList<ExportExaminMarksModel> GetStudetns(int? need_3rd_examiner,string year,string course_code)
@@ -482,6 +510,7 @@ namespace DRAVATRO.Controllers.Exam
 
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Importmarks([Bind(Include = "ID,SEMESTER_STUDENT_ID,COURSE_CODE,COURSE_REGISTRATION_DATE,COURSE_TYPE,SUPL_INTERNAL_MARKS,FINAL_MARK,QUIZ_TEST,CLASS_TEST,ATTENDANCE,BEHAVIOR,PRESENTATION,ASSIGNMENT,LAB_TEST,PROJECT,PERFORMANCE,THEORETICAL,PRATICAL,OTHER,EXTERNAL_THESIS_EVALUTION,SUPERVISOR_THESIS_EVALUTION,REPORTED,REMARKS,SESSIONAL_FINAL,IS_FINAL,TOTAL_MARKS,LETTER_GRADE,GRADE_POINT,CREDIT_EARNED,STATUS,CREDIT_ATTEMPED,HEAD_STATUS,DEAN_STATUS,SECRETARY_STATUS,VC_STATUS,TOTAL_DAYS,PRESENT,ABSENT,IS_ATT_FINAL,PROGRAM_ID,SEMESTER_ID,YEAR,SESSION_ID,BATCH_ID,LEVEL_ID,SCHEDULE_ID,SECTION_ID,APPROVE,IS_SPL,IS_SPL_FINAL,SPL_HEAD,SPL_DEAN,IS_SPL_PUBLISH,IS_SUPPLE,IS_SUPPLE_FINAL,SUPPLE_HEAD,SUPPLE_DEAN,IS_SUPPLE_PUBLISH,SPL_SEC,IMP_RTK_STATUS,IS_FINAL_FIRST_EXAMINER,INTERNAL_MARKS,FIRST_EXAMINER_MARKS,SECOND_EXAMINER_MARKS,IS_FINAL_SECOND_EXAMINER,THIRD_EXAMINER_MARKS,AVG_MARKS,THIRD_EXAMINER_NEED,IS_FINAL_THIRD_EXAMINER,FIRST_SUPL_MARKS,SECOND_SUPL_MARKS,THIRD_SUPL_MARKS,IS_FINAL_FIRST_SUPLI,IS_FINAL_SECOND_SUPLI,IS_FINAL_THIRD_SUPLI,MID_TERM_MARK,TOTAL_MARKS_SUPL,LETTER_GRADE_SUPL,GRADE_POINT_SUPL,CREDIT_EARNED_SUPL,INTERNAL_MARKS_SECOND_EXAMINER,INTERNAL_MARKS_FIRST_EXAMINER")] ACA_SEMESTER_STD_COURSE aCA_SEMESTER_STD_COURSE, HttpPostedFileBase file, int? id )
         {
 
@@ -534,62 +563,76 @@ namespace DRAVATRO.Controllers.Exam
                         decimal fe_marks = 0;
 
                         file.SaveAs(filePath);
-                        Microsoft.Office.Interop.Excel.Workbook excelWorkBook = excelApp.Workbooks.Open(filePath);
-                        string excelWorkBookName = excelWorkBook.Name;
-                        int count = excelWorkBook.Worksheets.Count;
-                        Microsoft.Office.Interop.Excel.Worksheet excelWorkSheet = (Microsoft.Office.Interop.Excel.Worksheet)excelWorkBook.Worksheets[1];
-                        string excelWorkSheetName = excelWorkSheet.Name;
-
-                        //store the range of cell within this worksheet
-                        Microsoft.Office.Interop.Excel.Range excelRange = excelWorkSheet.UsedRange;
-                        int rows = excelRange.Rows.Count;
-                        int collumn = excelRange.Columns.Count;
-
-                        string student_id = "";
-
-
-                        for (int i = 2; i <= rows; i++)
+                        try
                         {
-                            student_id = Convert.ToString(((Microsoft.Office.Interop.Excel.Range)excelWorkSheet.Cells[i, 1]).Value);
+                            Microsoft.Office.Interop.Excel.Workbook excelWorkBook = excelApp.Workbooks.Open(filePath);
+                            string excelWorkBookName = excelWorkBook.Name;
+                            int count = excelWorkBook.Worksheets.Count;
+                            Microsoft.Office.Interop.Excel.Worksheet excelWorkSheet = (Microsoft.Office.Interop.Excel.Worksheet)excelWorkBook.Worksheets[1];
+                            string excelWorkSheetName = excelWorkSheet.Name;
 
-                            var ACA_EXAM = db.ACA_SEMESTER_OFFER_STD.Where(x => x.YEAR == year && x.SEMESTER_ID == semester_id && x.PROGRAM_ID == program_id && x.STUDENT_ID == student_id).FirstOrDefault();
+                            //store the range of cell within this worksheet
+                            Microsoft.Office.Interop.Excel.Range excelRange = excelWorkSheet.UsedRange;
+                            int rows = excelRange.Rows.Count;
+                            int collumn = excelRange.Columns.Count;
 
-                            decimal exam_id = Convert.ToDecimal(ACA_EXAM.ID);
+                            string student_id = "";
 
-                            var std_course = db.ACA_SEMESTER_STD_COURSE.Where(C => C.SEMESTER_STUDENT_ID == exam_id && C.COURSE_CODE == course_code).FirstOrDefault();
 
-                            if (examinar_qty == 3)
+                            for (int i = 2; i <= rows; i++)
                             {
-                                internal_marks = Convert.ToDecimal(((Microsoft.Office.Interop.Excel.Range)excelWorkSheet.Cells[i, 2]).Value);
-                                fe_marks = Convert.ToDecimal(((Microsoft.Office.Interop.Excel.Range)excelWorkSheet.Cells[i, 3]).Value);
-                            }
-                            else if (examinar_qty == 2)
-                            {
-                                fe_marks = Convert.ToDecimal(((Microsoft.Office.Interop.Excel.Range)excelWorkSheet.Cells[i, 2]).Value);
-                            }
+                                student_id = Convert.ToString(((Microsoft.Office.Interop.Excel.Range)excelWorkSheet.Cells[i, 1]).Value);
 
-                            if (examiner_no == 1)
-                            {
-                                std_course.INTERNAL_MARKS_FIRST_EXAMINER = internal_marks;
-                                std_course.FIRST_EXAMINER_MARKS = fe_marks;
-                            }
-                            else if (examiner_no == 2)
-                            {
+                                var ACA_EXAM = db.ACA_SEMESTER_OFFER_STD.Where(x => x.YEAR == year && x.SEMESTER_ID == semester_id && x.PROGRAM_ID == program_id && x.STUDENT_ID == student_id).FirstOrDefault();
+                                if (ACA_EXAM == null)
+                                {
+                                    continue;
+                                }
 
-                                std_course.INTERNAL_MARKS_SECOND_EXAMINER = internal_marks;
-                                std_course.SECOND_EXAMINER_MARKS = fe_marks;
-                            }
-                            else if (examiner_no == 3)
-                            {
-                                std_course.THIRD_EXAMINER_MARKS = fe_marks;
+                                decimal exam_id = Convert.ToDecimal(ACA_EXAM.ID);
 
-                            }
+                                var std_course = db.ACA_SEMESTER_STD_COURSE.Where(C => C.SEMESTER_STUDENT_ID == exam_id && C.COURSE_CODE == course_code).FirstOrDefault();
+                                if (std_course == null)
+                                {
+                                    continue;
+                                }
 
-                            db.SaveChanges();
+                                if (examinar_qty == 3)
+                                {
+                                    internal_marks = Convert.ToDecimal(((Microsoft.Office.Interop.Excel.Range)excelWorkSheet.Cells[i, 2]).Value);
+                                    fe_marks = Convert.ToDecimal(((Microsoft.Office.Interop.Excel.Range)excelWorkSheet.Cells[i, 3]).Value);
+                                }
+                                else if (examinar_qty == 2)
+                                {
+                                    fe_marks = Convert.ToDecimal(((Microsoft.Office.Interop.Excel.Range)excelWorkSheet.Cells[i, 2]).Value);
+                                }
+
+                                if (examiner_no == 1)
+                                {
+                                    std_course.INTERNAL_MARKS_FIRST_EXAMINER = internal_marks;
+                                    std_course.FIRST_EXAMINER_MARKS = fe_marks;
+                                }
+                                else if (examiner_no == 2)
+                                {
+
+                                    std_course.INTERNAL_MARKS_SECOND_EXAMINER = internal_marks;
+                                    std_course.SECOND_EXAMINER_MARKS = fe_marks;
+                                }
+                                else if (examiner_no == 3)
+                                {
+                                    std_course.THIRD_EXAMINER_MARKS = fe_marks;
+
+                                }
+
+                                db.SaveChanges();
+                            }
                         }
-                        excelApp.Workbooks.Close();
-
-                        System.IO.File.Delete(filePath);
+                        finally
+                        {
+                            excelApp.Workbooks.Close();
+                            excelApp.Quit();
+                            System.IO.File.Delete(filePath);
+                        }
                     }
                     else
                     {
