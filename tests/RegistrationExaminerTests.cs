@@ -52,6 +52,7 @@ namespace IUMS.Tests
             Assert.Contains("T3-T3", site.Get("/AssignExaminer/Details/" + id));
             Submit(site, "/AssignExaminer/Edit/" + id, "SUB_TEACHER", "T3-T1");
             Assert.Equal("T3-T1|T3-T1|T3-T3", Examiners("T3-C1"));
+            Assert.Equal(3100m, Site.Scalar("SELECT DEPARTMENT_ID FROM MASTER_SECTION_COURSE WHERE ID=@p0", id));
             Submit(site, "/AssignExaminer/Delete/" + id);
             Assert.Equal(0L, Site.Scalar("SELECT COUNT(*) FROM MASTER_SECTION_COURSE WHERE ID=@p0", id));
         }
@@ -86,8 +87,23 @@ namespace IUMS.Tests
             Assert.Contains("T3-T3", site.Get(sup + "/Details/" + id));
             Assert.Contains("T3-C2", Submit(site, sup + "/Edit/" + id, "MAIN_TEACHER", "T3-T2"));
             Assert.Equal("T3-T2|T3-T1|T3-T2", Examiners("T3-C2", 1));
+            Assert.Equal(3100m, Site.Scalar("SELECT DEPARTMENT_ID FROM MASTER_SECTION_COURSE WHERE ID=@p0", id));
             Submit(site, sup + "/Delete/" + id);
             Assert.Equal(0L, Site.Scalar("SELECT COUNT(*) FROM MASTER_SECTION_COURSE WHERE ID=@p0", id));
+        }
+
+        [Fact]
+        public void A_new_course_row_gets_only_its_own_examiners_and_a_user_heading_no_committee_sees_empty_screens()
+        {
+            var site = Fixture();
+            Assign(site, "/AssignExaminer", "T3-T1,T3-T2,T3-T3", "T3-T2,null,null");
+            Assert.Equal("T3-T2", Examiners("T3-C2"));
+            Assign(site, "/Supplementary/AssignSupExaminer", "T3-T1,T3-T2,T3-T3", "T3-T3,null,null");
+            Assert.Equal("T3-T3", Examiners("T3-C2", 1));
+            Site.User("t3tnone", 2, 3100, 3100, 1);
+            var none = Site.As("t3tnone");
+            foreach (var url in new[] { "/AssignExaminer/Index", "/AssignExaminer/Create", "/Supplementary/AssignSupExaminer/Index", "/Supplementary/AssignSupExaminer/Create" })
+                Assert.DoesNotContain("T3-C1", none.Get(url));
         }
 
         // Faculty, department, programme and session 3100; students T3-S1, T3-S2; courses T3-C1, T3-C2 (semester 1, 2025); teachers T3-T1..3; t3thead heads the committee.

@@ -255,7 +255,7 @@ namespace DRAVATRO.Controllers.Exam
                     i++;
                 }
             }
-            string msg = "true";
+            string msg = ModelState.IsValid ? "true" : "false";
             return Json(msg, JsonRequestBehavior.AllowGet);
         }
 
@@ -301,6 +301,10 @@ namespace DRAVATRO.Controllers.Exam
         public ActionResult DeleteConfirmed(decimal id)
         {
             ACA_SEMESTER_OFFER_STD aCA_SEMESTER_OFFER_STD = db.ACA_SEMESTER_OFFER_STD.Find(id);
+            if (aCA_SEMESTER_OFFER_STD == null)
+            {
+                return HttpNotFound();
+            }
             db.ACA_SEMESTER_OFFER_STD.Remove(aCA_SEMESTER_OFFER_STD);
             db.SaveChanges();
             return RedirectToAction("Index");

@@ -48,6 +48,10 @@ namespace DRAVATRO.Controllers.Exam
             ViewData["aca_session"] = new SelectList(db.MASTER_APPLICANT_SESSION.ToList(), "ID", "APPLICANT_SESSION").OrderByDescending(x => x.Value);
 
             var committee_info = db.ACA_EXAM_COMMITTEE.Where(x=>x.COMMITTEE_HEAD == username && x.STATUS == 1).FirstOrDefault();
+            if (committee_info == null)
+            {
+                return View(new List<ExaminerModel>().ToPagedList(i ?? 1, Row_No));
+            }
 
             var courses = db.Database.SqlQuery<ExaminerModel>("SELECT T2.ID,T1.COURSE_CODE,T2.MAIN_TEACHER,T2.SUB_TEACHER,T2.SUB_TEACHER_2,T2.SUB_TEACHER_3 FROM MASTER_COURSE T1 INNER JOIN MASTER_SECTION_COURSE T2 ON T1.COURSE_CODE=T2.COURSE_CODE WHERE T1.YEAR=" + committee_info.YEAR).ToList();
 
@@ -83,6 +87,11 @@ namespace DRAVATRO.Controllers.Exam
             ViewData["exam_year"] = new SelectList(db.MASTER_YEAR.ToList(), "YEAR_NAME", "YEAR_NAME").OrderByDescending(x => x.Value);
 
             var committee_info = db.ACA_EXAM_COMMITTEE.Where(x => x.COMMITTEE_HEAD == username && x.STATUS == 1).FirstOrDefault();
+            if (committee_info == null)
+            {
+                ViewBag.course_list = new List<AssignExamminerModel>();
+                return View();
+            }
              ViewBag.course_list = db.Database.SqlQuery<AssignExamminerModel>("SELECT T1.COURSE_CODE,T2.MAIN_TEACHER,T2.SUB_TEACHER,T2.SUB_TEACHER_2,T2.SUB_TEACHER_3 FROM MASTER_COURSE T1 INNER JOIN MASTER_SECTION_COURSE T2 ON T1.COURSE_CODE=T2.COURSE_CODE WHERE T1.PROGRAM_ID=" + committee_info.PROGRAM_ID + " AND T1.YEAR=" + committee_info.YEAR + " AND T1.SEMESTER_ID=" + committee_info.SEMESTER_ID).ToList();
 
             return View();
@@ -114,7 +123,7 @@ namespace DRAVATRO.Controllers.Exam
             string course_code_ = Request["COURSE_CODE[]"];
 
             year = Convert.ToInt32(Request["YEAR1"]);
-            if (MAIN_TEACHER != null)
+            if (main_teacher_ != null)
                 MAIN_TEACHER = main_teacher_.Split(',').ToArray();
             if (sub_teacher_ != null)
                 SUB_TEACHER = sub_teacher_.Split(',').ToArray();
@@ -137,6 +146,7 @@ namespace DRAVATRO.Controllers.Exam
                 {
                     
                     aCA_TEACHER_ASSIGN_TEMP.COURSE_CODE = course_code1[i].ToString().Trim();
+                    aCA_TEACHER_ASSIGN_TEMP.MAIN_TEACHER = aCA_TEACHER_ASSIGN_TEMP.SUB_TEACHER = aCA_TEACHER_ASSIGN_TEMP.SUB_TEACHER_2 = aCA_TEACHER_ASSIGN_TEMP.SUB_TEACHER_3 = null;
                     if (MAIN_TEACHER.Count() > 0 && MAIN_TEACHER[i].ToString().Trim() != "null")
                     {
                         aCA_TEACHER_ASSIGN_TEMP.MAIN_TEACHER = MAIN_TEACHER[i].ToString().Trim();
@@ -217,7 +227,7 @@ namespace DRAVATRO.Controllers.Exam
         // POST: /AssignExaminer/Edit/5
         [HttpPost]
         [ValidateAntiForgeryToken]
-        public ActionResult Edit([Bind(Include = "ID,PROGRAM_ID,SESSION_ID,YEAR,BATCH_ID,LEVEL_ID,SEMESTER_ID,SCHEDULE_ID,SECTION_ID,COURSE_CODE,MAIN_TEACHER,SUB_TEACHER,SUB_TEACHER_2,SUB_TEACHER_3,PREVIOUS_MARK,USER_ID")] MASTER_SECTION_COURSE aCA_TEACHER_ASSIGN_TEMP)
+        public ActionResult Edit([Bind(Include = "ID,PROGRAM_ID,SESSION_ID,YEAR,BATCH_ID,LEVEL_ID,SEMESTER_ID,SCHEDULE_ID,SECTION_ID,COURSE_CODE,MAIN_TEACHER,SUB_TEACHER,SUB_TEACHER_2,SUB_TEACHER_3,PREVIOUS_MARK,USER_ID,DEPARTMENT_ID,IS_SUPPLE")] MASTER_SECTION_COURSE aCA_TEACHER_ASSIGN_TEMP)
         {
             string main_teacher_ = Request["MAIN_TEACHER[]"];
             string sub_teacher_ = Request["SUB_TEACHER[]"];

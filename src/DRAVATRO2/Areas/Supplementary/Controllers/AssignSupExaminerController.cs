@@ -65,6 +65,10 @@ namespace DRAVATRO.Areas.Supplementary.Controllers
 
 
             var aca_exam = db.ACA_EXAM_COMMITTEE.Where(x => x.COMMITTEE_HEAD == username && x.STATUS == 1).FirstOrDefault();
+            if (aca_exam == null)
+            {
+                return View(new List<DRAVATRO.Models.ExaminerModel>().ToPagedList(i ?? 1, recSize));
+            }
             var courseList = (db.Database.SqlQuery<DRAVATRO.Models.ExaminerModel>("SELECT T2.ID,T1.COURSE_CODE,T2.MAIN_TEACHER,T2.SUB_TEACHER,T2.SUB_TEACHER_2,T2.SUB_TEACHER_3 " +
                 "FROM MASTER_COURSE T1 INNER JOIN MASTER_SECTION_COURSE T2 ON T1.COURSE_CODE=T2.COURSE_CODE WHERE T1.PROGRAM_ID=" + aca_exam.PROGRAM_ID + " AND T2.IS_SUPPLE=1 AND T1.YEAR=" + aca_exam.YEAR).ToList());
             int? p=i;
@@ -115,7 +119,11 @@ namespace DRAVATRO.Areas.Supplementary.Controllers
             ViewData["exam_year"] = yr;
 
             var aca_exam = db.ACA_EXAM_COMMITTEE.Where(x => x.COMMITTEE_HEAD == username && x.STATUS == 1).FirstOrDefault();
-            
+            if (aca_exam == null)
+            {
+                ViewBag.course_list = new List<AssignExamminerModel>();
+                return View();
+            }
 
             ViewBag.course_list = (db.Database.SqlQuery<AssignExamminerModel>("SELECT T1.COURSE_CODE,T2.MAIN_TEACHER,T2.SUB_TEACHER,T2.SUB_TEACHER_2,T2.SUB_TEACHER_3 " +
                 "FROM MASTER_COURSE T1 INNER JOIN MASTER_SECTION_COURSE T2 ON T1.COURSE_CODE=T2.COURSE_CODE WHERE T1.PROGRAM_ID=" + aca_exam.PROGRAM_ID + " AND T1.YEAR=" + aca_exam.YEAR + " AND T1.SEMESTER_ID=" + aca_exam.SEMESTER_ID).ToList());
@@ -180,6 +188,7 @@ namespace DRAVATRO.Areas.Supplementary.Controllers
                 {
 
                     aCA_TEACHER_ASSIGN_TEMP.COURSE_CODE = sc[i].ToString().Trim();
+                    aCA_TEACHER_ASSIGN_TEMP.MAIN_TEACHER = aCA_TEACHER_ASSIGN_TEMP.SUB_TEACHER = aCA_TEACHER_ASSIGN_TEMP.SUB_TEACHER_2 = aCA_TEACHER_ASSIGN_TEMP.SUB_TEACHER_3 = null;
 
                         if (tm.Count() > 0 && tm[i].ToString().Trim() != "null")
                         {
@@ -273,7 +282,7 @@ namespace DRAVATRO.Areas.Supplementary.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
-        public ActionResult Edit([Bind(Include = "IS_SUPPLE,ID,PROGRAM_ID,SESSION_ID,YEAR,BATCH_ID,LEVEL_ID,SEMESTER_ID,SCHEDULE_ID,SECTION_ID,COURSE_CODE,MAIN_TEACHER,SUB_TEACHER,SUB_TEACHER_2,SUB_TEACHER_3,PREVIOUS_MARK,USER_ID")] MASTER_SECTION_COURSE aCA_TEACHER_ASSIGN_TEMP)
+        public ActionResult Edit([Bind(Include = "IS_SUPPLE,ID,PROGRAM_ID,SESSION_ID,YEAR,BATCH_ID,LEVEL_ID,SEMESTER_ID,SCHEDULE_ID,SECTION_ID,COURSE_CODE,MAIN_TEACHER,SUB_TEACHER,SUB_TEACHER_2,SUB_TEACHER_3,PREVIOUS_MARK,USER_ID,DEPARTMENT_ID")] MASTER_SECTION_COURSE aCA_TEACHER_ASSIGN_TEMP)
         {
             string teachers1 = Request["MAIN_TEACHER[]"];
             string teachers2 = Request["SUB_TEACHER[]"];
