@@ -71,6 +71,35 @@ namespace IUMS.Tests
             Assert.Equal(0m, Site.Scalar("SELECT STATUS FROM MASTER_COURSE WHERE ID=@p0", id));
         }
 
+        // Posts with the session's antiforgery token and answers the status (Site.Post asserts success).
+        private static System.Net.HttpStatusCode Raw(Site site, string url, Dictionary<string, string> fields)
+        {
+            fields["__RequestVerificationToken"] = Site.Token(site.Get("/Mastercourse/Create"));
+            return site.Http.PostAsync(url, new FormUrlEncodedContent(fields)).Result.StatusCode;
+        }
+
+        [Fact]
+        public void A_course_of_another_department_is_neither_edited_nor_deleted_and_an_invalid_form_saves_nothing()
+        {
+            var site = Head();
+            Site.Sql("INSERT INTO MASTER_COURSE (COURSE_CODE, COURSE_NAME, FACULTY_ID, DEPARTMENT_ID, PROGRAM_ID, SEMESTER_ID, YEAR, STATUS) VALUES ('T2-501', 't2 Acoustics', 2001, 2002, 2001, 1, 2025, 1)");
+            var id = Site.Scalar("SELECT ID FROM MASTER_COURSE WHERE COURSE_CODE='T2-501'").ToString();
+            var edit = Course("T2-501", "t2 Renamed", "1", "2025");
+            edit["ID"] = id;
+            Assert.Equal(System.Net.HttpStatusCode.NotFound, Raw(site, "/Mastercourse/Edit/" + id, edit));
+            Assert.Equal(System.Net.HttpStatusCode.NotFound, Raw(site, "/Mastercourse/Delete/" + id, new()));
+            Assert.Equal("t2 Acoustics 2002 1", Site.Scalar("SELECT CONCAT(COURSE_NAME, ' ', DEPARTMENT_ID, ' ', STATUS) FROM MASTER_COURSE WHERE ID=@p0", id));
+
+            var bad = Course("T2-601", "t2 Heat", "1", "2025");
+            bad["FULL_MARKS"] = "hundred";
+            Assert.Contains("<h2>Create course</h2>", site.Post("/Mastercourse/Create", "/Mastercourse/Create", bad));
+            Assert.Equal(0L, Site.Scalar("SELECT COUNT(*) FROM MASTER_COURSE WHERE COURSE_CODE='T2-601'"));
+            edit = Course("T2-101", "t2 Mechanics", "1", "2025");
+            edit["ID"] = id;
+            edit["FULL_MARKS"] = "hundred";
+            Assert.Contains("<h2>Edit course</h2>", site.Post("/Mastercourse/Edit/" + id, "/Mastercourse/Edit/" + id, edit));
+        }
+
         [Fact]
         public void A_menu_entry_made_with_Mastermenu_shows_in_the_menu_opens_its_screen_and_is_edited_and_deleted()
         {

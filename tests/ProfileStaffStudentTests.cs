@@ -60,7 +60,11 @@ INSERT INTO ACADEMIC_STUDENT_PERSONAL (ID,STUDENT_ID,FULL_NAME,STATUS) VALUES (1
             Assert.Contains("t1prof@test.local", page);
             Assert.Contains("/Myprofile/MyProfile/change_profile", page);
             Assert.Contains("/Myprofile/MyProfile/Changepassword", page);
-            Assert.Equal("\"t1prof\"", s.Send("/Myprofile/MyProfile/change_profile", Form(null, "FULL_NAME", "t1 Renamed", "MOBILE", "01910001000", "EMAIL", "t1prof2@test.local")));
+            // A cross-site GET or a post without the page's token changes nothing.
+            s.Http.GetAsync("/Myprofile/MyProfile/change_profile?FULL_NAME=t1+Other&MOBILE=01910001001&EMAIL=t1other@test.local").Wait();
+            s.Http.PostAsync("/Myprofile/MyProfile/change_profile", Form(null, "FULL_NAME", "t1 Other", "MOBILE", "01910001001", "EMAIL", "t1other@test.local")).Wait();
+            Assert.Equal("t1prof|t1prof@test.local", Site.Scalar("SELECT CONCAT_WS('|',FULL_NAME,EMAIL) FROM USERS WHERE USERNAME='t1prof'"));
+            Assert.Equal("\"t1prof\"", s.Send("/Myprofile/MyProfile/change_profile", Form(page, "FULL_NAME", "t1 Renamed", "MOBILE", "01910001000", "EMAIL", "t1prof2@test.local")));
             Assert.Equal("t1 Renamed|01910001000|t1prof2@test.local", Site.Scalar("SELECT CONCAT_WS('|',FULL_NAME,MOBILE,EMAIL) FROM USERS WHERE USERNAME='t1prof'"));
             Assert.Contains("t1 Renamed", s.Get("/Myprofile/MyProfile"));
             Assert.Contains("My log", s.Get("/Myprofile/MyProfile/Mylog"));
@@ -72,12 +76,22 @@ INSERT INTO ACADEMIC_STUDENT_PERSONAL (ID,STUDENT_ID,FULL_NAME,STATUS) VALUES (1
             Site.User("t1pw", 3, email: "t1pw@test.local");
             var s = Site.As("t1pw");
             var pass = Site.Unique("t1new");
-            s.Send("/Myprofile/MyProfile/Changepassword", Form(null, "PASSWORD", pass, "EMAIL", "t1pw@test.local", "USERNAME", "t1pw"));
+            var page = s.Get("/Myprofile/MyProfile");
+            // A cross-site GET, a post without the page's token and a wrong current password change nothing.
+            s.Http.GetAsync("/Myprofile/MyProfile/Changepassword?PASSWORD=" + pass + "&CURRENT_PASSWORD=pass123&EMAIL=t1pw@test.local&USERNAME=t1pw").Wait();
+            s.Http.PostAsync("/Myprofile/MyProfile/Changepassword", Form(null, "PASSWORD", pass, "CURRENT_PASSWORD", "pass123", "EMAIL", "t1pw@test.local", "USERNAME", "t1pw")).Wait();
+            Assert.Equal("false", s.Send("/Myprofile/MyProfile/Changepassword", Form(page, "PASSWORD", pass, "CURRENT_PASSWORD", "pass124", "EMAIL", "t1pw@test.local", "USERNAME", "t1pw")));
+            Assert.Equal(1L, Site.Scalar("SELECT COUNT(*) FROM USERS WHERE USERNAME='t1pw' AND PASSWORD=SHA2('pass123',256)"));
+            s.Send("/Myprofile/MyProfile/Changepassword", Form(page, "PASSWORD", pass, "CURRENT_PASSWORD", "pass123", "EMAIL", "t1pw@test.local", "USERNAME", "t1pw"));
             Assert.Equal(1L, Site.Scalar("SELECT COUNT(*) FROM USERS WHERE USERNAME='t1pw' AND PASSWORD=SHA2(@p0,256)", pass));
             Assert.Contains("Change Password", Mail("t1pw@test.local"));
             Assert.Equal(pass, MailedPassword("t1pw@test.local"));
             Site.As("t1pw", pass);
             Assert.DoesNotContain("Log out", new Site().Login("t1pw", "pass123"));
+            // A login without an email address (as the seeded admin) changes its password too.
+            Site.Sql("UPDATE USERS SET EMAIL=NULL WHERE USERNAME='t1pw'");
+            Assert.Equal("\"t1pw\"", s.Send("/Myprofile/MyProfile/Changepassword", Form(s.Get("/Myprofile/MyProfile"), "PASSWORD", pass + "b", "CURRENT_PASSWORD", pass, "EMAIL", "", "USERNAME", "t1pw")));
+            Site.As("t1pw", pass + "b");
         }
 
         [Fact]
@@ -89,8 +103,13 @@ INSERT INTO ACADEMIC_STUDENT_PERSONAL (ID,STUDENT_ID,FULL_NAME,STATUS) VALUES (1
             Assert.Contains("t1 Lecturer", s.Get("/Hrpersonalinfo/get_designation?EMPLOYEE_TYPE=1001"));
             Assert.Equal("\"true\"", HrSave(s, "/Hrpersonalinfo/Create", "t1T1", "01710001011", "t1t1@test.local"));
             Assert.Equal("\"true\"", HrSave(s, "/Hrpersonalinfo/Create", "t1T2", "01710001012", "t1t2@test.local"));
-            Assert.Contains("t1T1", s.Get("/Hrpersonalinfo/check_emp_id?EMPLOYEE_ID=t1T1"));
-            Assert.Contains("t1T2", s.Get("/Hrpersonalinfo/check_emp_cell?MOBILE=01710001012"));
+            var found = s.Get("/Hrpersonalinfo/check_emp_id?EMPLOYEE_ID=t1T1") + s.Get("/Hrpersonalinfo/check_emp_cell?MOBILE=01710001012");
+            Assert.Contains("t1T1", found);
+            Assert.Contains("t1T2", found);
+            // The lookups answer the name the form shows, not the record.
+            Assert.Contains("t1 Teacher", found);
+            Assert.DoesNotContain("@test.local", found);
+            Assert.DoesNotContain("PASSWORD", found);
             Assert.Equal("", s.Get("/Hrpersonalinfo/check_emp_cell?MOBILE=01700000000"));
 
             var list = s.Get("/Hrpersonalinfo?FACULTY=1001&DEPARTMENT=1002&EMPLOYEE_NAME=t1+Teacher");
@@ -134,9 +153,11 @@ INSERT INTO ACADEMIC_STUDENT_PERSONAL (ID,STUDENT_ID,FULL_NAME,STATUS) VALUES (1
             Site.As("t1T4", MailedPassword("t1t4@test.local"));
             Assert.Equal(3m, Site.Scalar("SELECT ROLE_ID FROM USERS WHERE USERNAME='t1T4'"));
 
-            s.Post("/Stdpersonalinfo/Create", "/Stdpersonalinfo/Create", new() { ["STUDENT_ID"] = "t1S4", ["FULL_NAME"] = "t1 Student Four", ["FACULTY_ID"] = "1001", ["DEPARTMENT_ID"] = "1001", ["PROGRAM_ID"] = "1001" });
-            // The student's random password is neither shown nor mailed: the login row is what can be checked.
+            s.Post("/Stdpersonalinfo/Create", "/Stdpersonalinfo/Create", new() { ["STUDENT_ID"] = "t1S4", ["FULL_NAME"] = "t1 Student Four", ["EMAIL"] = "t1s4@test.local", ["FACULTY_ID"] = "1001", ["DEPARTMENT_ID"] = "1001", ["PROGRAM_ID"] = "1001" });
+            // The student's random password is mailed to the student's address, as the staff login's is.
             Assert.Equal("t1 Student Four|3|1001", Site.Scalar("SELECT CONCAT_WS('|',FULL_NAME,ROLE_ID,PROGRAM_ID) FROM USERS WHERE USERNAME='t1S4' AND LENGTH(PASSWORD)=64"));
+            Assert.Contains("Add New User", Mail("t1s4@test.local"));
+            Site.As("t1S4", MailedPassword("t1s4@test.local"));
         }
 
         [Fact]

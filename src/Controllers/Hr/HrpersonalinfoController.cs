@@ -185,6 +185,10 @@ namespace DRAVATRO.Controllers.Hr
         public ActionResult Edit(decimal id = 0)
         {
             HR_PERSONALINFO hr_personalinfo = db.HR_PERSONALINFO.Find(id);
+            if (hr_personalinfo == null)
+            {
+                return HttpNotFound();
+            }
             SelectList result = new SelectList(db.MASTER_FACULTY.ToList(), "ID", "FACULTY_NAME");
             ViewData["faculty_list"] = result;
             decimal faculty_id = Convert.ToDecimal(hr_personalinfo.FACULTY);
@@ -196,10 +200,6 @@ namespace DRAVATRO.Controllers.Hr
 
             SelectList demp_type = new SelectList(db.HR_DESIGNATION.Where(x => x.SECTION_ID=="1").ToList(), "ID", "DESIGNATION_NAME");
             ViewData["desig_list"] = demp_type;
-            if (hr_personalinfo == null)
-            {
-                return HttpNotFound();
-            }
             return View(hr_personalinfo);
         }
 
@@ -313,6 +313,10 @@ namespace DRAVATRO.Controllers.Hr
         public ActionResult DeleteConfirmed(decimal id)
         {
             HR_PERSONALINFO hr_personalinfo = db.HR_PERSONALINFO.Find(id);
+            if (hr_personalinfo == null)
+            {
+                return HttpNotFound();
+            }
             db.HR_PERSONALINFO.Remove(hr_personalinfo);
             db.SaveChanges();
             return RedirectToAction("Index");
@@ -328,12 +332,12 @@ namespace DRAVATRO.Controllers.Hr
         }
         public JsonResult check_emp_cell() {
             string cell_no = Request["MOBILE"];
-            var check = db.HR_PERSONALINFO.Where(x => x.MOBILE == cell_no).FirstOrDefault();
+            var check = db.HR_PERSONALINFO.Where(x => x.MOBILE == cell_no).Select(x => new { x.EMPLOYEE_ID, x.EMPLOYEE_NAME }).FirstOrDefault();
             return Json(check, JsonRequestBehavior.AllowGet);
         }
         public JsonResult check_emp_id() {
             string emp_id = Request["EMPLOYEE_ID"];
-            var check = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == emp_id).FirstOrDefault();
+            var check = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == emp_id).Select(x => new { x.EMPLOYEE_ID, x.EMPLOYEE_NAME }).FirstOrDefault();
             return Json(check, JsonRequestBehavior.AllowGet);
         }
         public JsonResult get_designation()

@@ -27,6 +27,8 @@ namespace DRAVATRO.Areas.Myprofile.Controllers
             return View(db.USERS.Where(x=>x.ID==id).FirstOrDefault());
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult Changepassword(USER uSER)
 
         {
@@ -42,6 +44,10 @@ namespace DRAVATRO.Areas.Myprofile.Controllers
 
             user = db.USERS.Where(x => x.ID == id).FirstOrDefault();
             Applicationpassword applicationpassword = new Applicationpassword();
+            if (user.PASSWORD != applicationpassword.password_gen(Request["CURRENT_PASSWORD"] ?? ""))
+            {
+                return Json(false);
+            }
             Emailer em = new Emailer();
             string pass = uSER.PASSWORD;
             string body = "Dear "+user.FULL_NAME+" Your Login Information<br><p>Username: <b>"+user.USERNAME+"</b></p><p>Password:<b>"+pass+"</b></p>";
@@ -51,13 +57,18 @@ namespace DRAVATRO.Areas.Myprofile.Controllers
             cu.PASSWORD = encrypt;
             db.SaveChanges();
 
-            em.send_mail(uSER.EMAIL,body,"Change Password",uSER.USERNAME);
+            if (!String.IsNullOrEmpty(uSER.EMAIL))
+            {
+                em.send_mail(uSER.EMAIL,body,"Change Password",uSER.USERNAME);
+            }
 
             return Json(USERNAME , JsonRequestBehavior.AllowGet);
 
         }
 
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult change_profile(USER uSER)
 
         {
@@ -92,5 +103,13 @@ namespace DRAVATRO.Areas.Myprofile.Controllers
             return View();
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                db.Dispose();
+            }
+            base.Dispose(disposing);
+        }
     }
 }

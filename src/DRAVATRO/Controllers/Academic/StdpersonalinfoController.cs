@@ -172,6 +172,10 @@ namespace DRAVATRO.Controllers.Academic
                     db.USERS.Add(_USER);
                     db.SaveChanges();
 
+                    if (!String.IsNullOrEmpty(_USER.EMAIL))
+                    {
+                        clsEmailer.send_mail(_USER.EMAIL, "Dear " + _USER.FULL_NAME + " Your Login Information<br><p>Username: <b>" + _USER.USERNAME + "</b></p><p>Password:<b>" + Random_Num + "</b></p>", "Add New User", _USER.USERNAME);
+                    }
                 }
                 return RedirectToAction("Index");
             }
@@ -217,6 +221,10 @@ namespace DRAVATRO.Controllers.Academic
         public ActionResult DeleteConfirmed(decimal id)
         {
             ACADEMIC_STUDENT_PERSONAL aCADEMIC_STUDENT_PERSONAL = db.ACADEMIC_STUDENT_PERSONAL.Find(id);
+            if (aCADEMIC_STUDENT_PERSONAL == null)
+            {
+                return HttpNotFound();
+            }
             db.ACADEMIC_STUDENT_PERSONAL.Remove(aCADEMIC_STUDENT_PERSONAL);
             db.SaveChanges();
             return RedirectToAction("Index");

@@ -244,9 +244,13 @@ namespace DRAVATRO.Controllers.Master
             }
             mastercourse.PREREQ_COURSE = "0";
             mastercourse.COURSE_TYPE = Convert.ToInt32(Request["COURSE_TYPE"]);
-            db.MASTER_COURSE.Add(mastercourse);
-            db.SaveChanges();
-            return this.RedirectToAction("Index").Success("Course added successfully");
+            if (ModelState.IsValid)
+            {
+                db.MASTER_COURSE.Add(mastercourse);
+                db.SaveChanges();
+                return this.RedirectToAction("Index").Success("Course added successfully");
+            }
+            return View(mastercourse);
 
         }
 
@@ -383,7 +387,11 @@ namespace DRAVATRO.Controllers.Master
             {
                 DateTime todayDate = DateTime.Today;
 
-                MASTER_COURSE get_course = db.MASTER_COURSE.Where(C => C.ID == mastercourse.ID).FirstOrDefault();
+                MASTER_COURSE get_course = db.MASTER_COURSE.Where(C => C.ID == mastercourse.ID && C.DEPARTMENT_ID == deptID && C.FACULTY_ID == facultyID).FirstOrDefault();
+                if (get_course == null)
+                {
+                    return HttpNotFound();
+                }
                 get_course.COURSE_TYPE = Convert.ToInt32(Request["COURSE_TYPE"]);
                 get_course.COURSE_CODE = mastercourse.COURSE_CODE;
                 get_course.COURSE_CREDIT = mastercourse.COURSE_CREDIT;
@@ -430,8 +438,14 @@ namespace DRAVATRO.Controllers.Master
         [ValidateAntiForgeryToken]
         public ActionResult DeleteConfirmed(decimal id)
         {
+            int facultyID = Convert.ToInt32(Session["faculty_id"]);
+            int deptID = Convert.ToInt32(Session["dept_id"]);
             MASTER_COURSE mastercourse = db.MASTER_COURSE.Find(id);
-            MASTER_COURSE get_course = db.MASTER_COURSE.Where(C => C.ID == id).FirstOrDefault();
+            MASTER_COURSE get_course = db.MASTER_COURSE.Where(C => C.ID == id && C.DEPARTMENT_ID == deptID && C.FACULTY_ID == facultyID).FirstOrDefault();
+            if (get_course == null)
+            {
+                return HttpNotFound();
+            }
             get_course.STATUS = 0;
             db.SaveChanges();
             return this.RedirectToAction("Index");

@@ -85,6 +85,10 @@ namespace DRAVATRO.Controllers.Master
         public ActionResult DeleteConfirmed(decimal id)
         {
             MASTER_DEPARTMENT mASTER_DEPARTMENT = db.MASTER_DEPARTMENT.Find(id);
+            if (mASTER_DEPARTMENT == null)
+            {
+                return HttpNotFound();
+            }
             db.MASTER_DEPARTMENT.Remove(mASTER_DEPARTMENT);
             db.SaveChanges();
             return RedirectToAction("Index");

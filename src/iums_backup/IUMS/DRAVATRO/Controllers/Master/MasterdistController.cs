@@ -91,6 +91,10 @@ namespace DRAVATRO.Controllers.Master
         public ActionResult DeleteConfirmed(decimal id)
         {
             MASTER_DISTRICT mASTER_DISTRICT = db.MASTER_DISTRICT.Find(id);
+            if (mASTER_DISTRICT == null)
+            {
+                return HttpNotFound();
+            }
             db.MASTER_DISTRICT.Remove(mASTER_DISTRICT);
             db.SaveChanges();
             return RedirectToAction("Index");

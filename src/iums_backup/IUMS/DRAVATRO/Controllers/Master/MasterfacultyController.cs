@@ -83,6 +83,10 @@ namespace DRAVATRO.Controllers.Master
         public ActionResult DeleteConfirmed(decimal id)
         {
             MASTER_FACULTY mASTER_FACULTY = db.MASTER_FACULTY.Find(id);
+            if (mASTER_FACULTY == null)
+            {
+                return HttpNotFound();
+            }
             db.MASTER_FACULTY.Remove(mASTER_FACULTY);
             db.SaveChanges();
             return RedirectToAction("Index");

@@ -82,6 +82,10 @@ namespace DRAVATRO.Controllers.Master
         public ActionResult DeleteConfirmed(decimal id)
         {
             MASTER_FISCAL mASTER_FISCAL = db.MASTER_FISCAL.Find(id);
+            if (mASTER_FISCAL == null)
+            {
+                return HttpNotFound();
+            }
             db.MASTER_FISCAL.Remove(mASTER_FISCAL);
             db.SaveChanges();
             return RedirectToAction("Index");

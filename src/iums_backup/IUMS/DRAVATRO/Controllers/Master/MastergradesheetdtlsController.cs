@@ -86,6 +86,10 @@ namespace DRAVATRO.Controllers.Master
         public ActionResult DeleteConfirmed(decimal id)
         {
             GRADE_SHEET_DETAIL gRADE_SHEET_DETAIL = db.GRADE_SHEET_DETAIL.Find(id);
+            if (gRADE_SHEET_DETAIL == null)
+            {
+                return HttpNotFound();
+            }
             db.GRADE_SHEET_DETAIL.Remove(gRADE_SHEET_DETAIL);
             db.SaveChanges();
             return RedirectToAction("Index");

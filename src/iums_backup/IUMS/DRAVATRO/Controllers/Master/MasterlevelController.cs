@@ -88,6 +88,10 @@ namespace DRAVATRO.Controllers.Master
         public ActionResult DeleteConfirmed(decimal id)
         {
             MASTER_LEVEL mASTER_LEVEL = db.MASTER_LEVEL.Find(id);
+            if (mASTER_LEVEL == null)
+            {
+                return HttpNotFound();
+            }
             db.MASTER_LEVEL.Remove(mASTER_LEVEL);
             db.SaveChanges();
             return RedirectToAction("Index");

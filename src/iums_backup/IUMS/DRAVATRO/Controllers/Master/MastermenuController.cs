@@ -81,6 +81,10 @@ namespace DRAVATRO.Controllers.Master
         public ActionResult DeleteConfirmed(decimal id)
         {
             MASTER_MENU mASTER_MENU = db.MASTER_MENU.Find(id);
+            if (mASTER_MENU == null)
+            {
+                return HttpNotFound();
+            }
             db.MASTER_MENU.Remove(mASTER_MENU);
             db.SaveChanges();
             return RedirectToAction("Index");

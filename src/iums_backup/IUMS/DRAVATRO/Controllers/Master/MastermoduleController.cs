@@ -86,6 +86,10 @@ namespace DRAVATRO.Controllers.Master
         public ActionResult DeleteConfirmed(decimal id)
         {
             MASTER_MODULE mASTER_MODULE = db.MASTER_MODULE.Find(id);
+            if (mASTER_MODULE == null)
+            {
+                return HttpNotFound();
+            }
             db.MASTER_MODULE.Remove(mASTER_MODULE);
             db.SaveChanges();
             return RedirectToAction("Index");
