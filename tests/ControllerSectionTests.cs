@@ -2,7 +2,8 @@ using System.Text.Json;
 
 namespace IUMS.Tests
 {
-    // Controller-section documents (J17-J22) over two students' compiled marks of both semesters of level 1 (exam year 2025).
+    // Controller-section documents (J17-J22) over two students' compiled marks of both semesters of level 1 (exam year 2025)
+    // and a third student's of its second semester only.
     public class ControllerSectionTests
     {
         const string C = "/ControllerSection/";
@@ -10,8 +11,8 @@ namespace IUMS.Tests
 
         static ControllerSectionTests()
         {
-            foreach (var t in new[] { "ACA_SEMESTER_STD_COURSE WHERE COURSE_CODE LIKE 'T6C%'", "ACA_SEMESTER_OFFER_STD WHERE STUDENT_ID IN ('5001','5002')",
-                "ACADEMIC_STUDENT_PERSONAL WHERE STUDENT_ID IN ('5001','5002')", "MASTER_COURSE WHERE COURSE_CODE LIKE 'T6C%'", "ACA_EXAM_COMMITTEE WHERE COMMITTEE_HEAD='T6 Head'",
+            foreach (var t in new[] { "ACA_SEMESTER_STD_COURSE WHERE COURSE_CODE LIKE 'T6C%'", "ACA_SEMESTER_OFFER_STD WHERE STUDENT_ID IN ('5001','5002','5003')",
+                "ACADEMIC_STUDENT_PERSONAL WHERE STUDENT_ID IN ('5001','5002','5003')", "MASTER_COURSE WHERE COURSE_CODE LIKE 'T6C%'", "ACA_EXAM_COMMITTEE WHERE COMMITTEE_HEAD='T6 Head'",
                 "MASTER_ACADEMIC_PROGRAM WHERE PROGRAM_NAME='T6 Programme'", "MASTER_DEPARTMENT WHERE DEPARTMENT_NAME='T6 Dept'", "MASTER_FACULTY WHERE FACULTY_NAME='T6 Faculty'",
                 "MASTER_APPLICANT_SESSION WHERE APPLICANT_SESSION=5024" })
                 Site.Sql("DELETE FROM " + t);
@@ -26,13 +27,14 @@ namespace IUMS.Tests
             Site.Sql("INSERT INTO MASTER_COURSE (COURSE_CODE,COURSE_NAME,COURSE_CREDIT,SEMESTER_ID,LEVEL_ID,YEAR,PROGRAM_ID,ORDER_BY,FULL_MARKS,STATUS) VALUES " +
                 "('T6C101','T6 Algebra','3',1,1,2025,@p0,1,100,1),('T6C102','T6 Physics','2',1,1,2025,@p0,2,100,1),('T6C201','T6 Calculus','3',2,1,2025,@p0,1,100,1),('T6C202','T6 Chemistry','2',2,1,2025,@p0,2,100,1)", P);
             Site.Sql("INSERT INTO ACADEMIC_STUDENT_PERSONAL (STUDENT_ID,FULL_NAME,FACULTY_ID,DEPARTMENT_ID,PROGRAM_ID,SESSION_ID,REG_NO,ROLL) VALUES " +
-                "('5001','Tahmid Sixone',@p0,@p1,@p2,@p3,95001,1),('5002','Rumana Sixtwo',@p0,@p1,@p2,@p3,95002,2)", F, D, P, S);
+                "('5001','Tahmid Sixone',@p0,@p1,@p2,@p3,95001,1),('5002','Rumana Sixtwo',@p0,@p1,@p2,@p3,95002,2),('5003','Nabila Sixthree',@p0,@p1,@p2,@p3,95003,3)", F, D, P, S);
             Site.Sql("INSERT INTO ACA_SEMESTER_OFFER_STD (STUDENT_ID,PROGRAM_ID,SEMESTER_ID,YEAR,SESSION_ID,LEVEL_ID) VALUES " +
-                "('5001',@p0,1,'2025',@p1,1),('5001',@p0,2,'2025',@p1,1),('5002',@p0,1,'2025',@p1,1),('5002',@p0,2,'2025',@p1,1)", P, S);
+                "('5001',@p0,1,'2025',@p1,1),('5001',@p0,2,'2025',@p1,1),('5002',@p0,1,'2025',@p1,1),('5002',@p0,2,'2025',@p1,1),('5003',@p0,1,'2025',@p1,1),('5003',@p0,2,'2025',@p1,1)", P, S);
             Site.Sql("INSERT INTO ACA_EXAM_COMMITTEE (COMMITTEE_HEAD,MEMBER1,PROGRAM_ID,SEMESTER_ID,YEAR,STATUS) VALUES ('T6 Head','T6 Member',@p0,1,2025,1)", P);
             // student semester course internal marks letter point credit-earned
             foreach (var r in new[] { "5001 1 T6C101 25 60 A+ 4 3", "5001 1 T6C102 22 50 A- 3.5 2", "5001 2 T6C201 20 42 B 3 3", "5001 2 T6C202 20 41 B 3 2",
-                "5002 1 T6C101 25 58 A+ 4 3", "5002 1 T6C102 10 20 F 0 0", "5002 2 T6C201 18 34 C+ 2.5 3", "5002 2 T6C202 18 33 C+ 2.5 2" })
+                "5002 1 T6C101 25 58 A+ 4 3", "5002 1 T6C102 10 20 F 0 0", "5002 2 T6C201 18 34 C+ 2.5 3", "5002 2 T6C202 18 33 C+ 2.5 2",
+                "5003 2 T6C201 20 40 B 3 3", "5003 2 T6C202 20 40 B 3 2" })
                 Site.Sql("INSERT INTO ACA_SEMESTER_STD_COURSE (SEMESTER_STUDENT_ID,COURSE_CODE,SEMESTER_ID,PROGRAM_ID,YEAR,LEVEL_ID,SESSION_ID,IS_FINAL,INTERNAL_MARKS,AVG_MARKS,TOTAL_MARKS,LETTER_GRADE,GRADE_POINT,CREDIT_EARNED) " +
                     "SELECT ID,@p2,SEMESTER_ID,PROGRAM_ID,2025,1,SESSION_ID,2,@p3,@p4,@p3+@p4,@p5,@p6,@p7 FROM ACA_SEMESTER_OFFER_STD WHERE STUDENT_ID=@p0 AND SEMESTER_ID=@p1 AND PROGRAM_ID=@p8", r.Split(' ').Append(P + "").ToArray());
             // 5002 failed T6C102 and passed its supplementary exam with B
@@ -114,6 +116,23 @@ namespace IUMS.Tests
         }
 
         [Fact]
+        public void Mark_sheet_of_a_student_with_results_in_one_semester_averages_that_one_and_an_unknown_student_is_not_found()
+        {
+            var site = Site.As("t6user");
+            var r = Json(site, C + "Marksheet/get_result?STUDENT_ID=5003&SEMESTER_ID=1&YEAR=2025&LEVEL_ID=1")[0];
+            Assert.Equal(0, r.GetProperty("tabulationsheet").GetArrayLength());
+            Assert.Equal(0m, r.GetProperty("tabulationsummery").GetProperty("EC").GetDecimal());
+            Assert.Equal("Satisfactory", Json(site, C + "Marksheet/get_yearly_result?STUDENT_ID=5003&YEAR=2025&LEVEL_ID=1")[3].GetString());
+            var text = Pdf(site, C + "Marksheet/ExportPdf?parameter=5003,,2025,1");
+            Assert.True(text.IndexOf("2nd Semester") < text.IndexOf("T6 Calculus") && !text.Contains("1st Semester"), text);
+            Assert.Contains("Remarks: Satisfactory", text);
+            Assert.Contains("Nabila Sixthree", Pdf(site, C + "Marksheet/ExportPdf?parameter=5003,1,2025,1"));
+            foreach (var url in new[] { "Marksheet/ExportPdf?parameter=5999,,2025,1", "ProvisionalCertificate/certificatePdf/?studentid=5999",
+                "TabulationSheetCont/tabulationPdf/?studentid=5999", "TabulationSheetCont/tabulationPdf" })
+                Assert.Equal(System.Net.HttpStatusCode.NotFound, site.Http.GetAsync(C + url).Result.StatusCode);
+        }
+
+        [Fact]
         public void Supplementary_marks_count_when_higher_than_the_regular_ones()
         {
             var site = Site.As("t6user");
@@ -141,6 +160,7 @@ namespace IUMS.Tests
             Assert.Contains("Rumana Sixtwo", text);
             Assert.Contains("T6 Chemistry", text);
             Assert.Contains("T6 Head (chairman)", text);
+            Assert.Contains("Students\nB+\n\n1\n\nB\n\n2\n", text);
             Assert.Contains("Balam Book", site.Get(C + "Balampartial"));
         }
 
@@ -150,9 +170,10 @@ namespace IUMS.Tests
             var site = Site.As("t6user");
             var page = Book(site);
             Assert.Contains("<tr><td>B+</td><td>1</td></tr>", page);
-            Assert.Contains("<tr><td>B</td><td>1</td></tr>", page);
+            Assert.Contains("<tr><td>B</td><td>2</td></tr>", page);
             page = new Site().Get(C + "Balampartial/Header?program_id=" + P + "&course_year=2025&ac_session_id=" + S);
             Assert.Contains("<tr><td>B+</td><td>1</td></tr>", page);
+            Assert.Contains("<tr><td>B</td><td>2</td></tr>", page);
             Assert.Contains("T6 Algebra", page);
         }
 

@@ -28,7 +28,7 @@ namespace DRAVATRO.Areas.ControllerSection.Models
 
 
         [Display(Name = "Name")]
-        public int STUDENT_NAME { get; set; }
+        public string STUDENT_NAME { get; set; }
 
 
         [Display(Name = "Roll No")]

@@ -33,7 +33,7 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
             ViewData["dept_list"] = dept_list;
 
             SelectList semester_list = new SelectList(
-                db.MASTER_SEMESTER.ToList(), "ID", "SEMESTER_NAME", dept_id);
+                db.MASTER_SEMESTER.ToList(), "ID", "SEMESTER_NAME");
             ViewData["semester_list"] = semester_list;
 
             SelectList program_list = new SelectList(

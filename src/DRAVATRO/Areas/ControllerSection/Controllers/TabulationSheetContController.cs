@@ -27,6 +27,7 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
             string safeStudentId = (StudentId ?? "").Replace("'", "''");
             int lastSemesterId = 0;
             var student_data = db.Database.SqlQuery<MarksheetStdInfo>(@" SELECT T1.SESSION_ID AS APPLICANT_SESSION,T1.PROGRAM_ID,T1.REG_NO,T1.ROLL,T1.ID,T1.STUDENT_ID,T1.FULL_NAME,T2.ID AS SEMESTER_STUDENT_ID,T3.FACULTY_NAME,T4.DEPARTMENT_NAME,T5.PROGRAM_NAME,T6.APPLICANT_SESSION FROM ACADEMIC_STUDENT_PERSONAL T1 INNER JOIN ACA_SEMESTER_OFFER_STD T2 ON T1.STUDENT_ID=T2.STUDENT_ID AND T1.PROGRAM_ID=T2.PROGRAM_ID INNER JOIN MASTER_FACULTY T3 ON T1.FACULTY_ID=T3.ID INNER JOIN MASTER_DEPARTMENT T4 ON T1.DEPARTMENT_ID=T4.ID INNER JOIN MASTER_ACADEMIC_PROGRAM T5 ON T1.PROGRAM_ID=T5.ID INNER JOIN MASTER_APPLICANT_SESSION T6 ON T1.SESSION_ID=T6.ID WHERE T1.STUDENT_ID='" + safeStudentId + "'").FirstOrDefault();
+            if (student_data == null) { return HttpNotFound(); }
             int PROGRAM_ID = student_data.PROGRAM_ID;
             int APPLICANT_SESSION = student_data.APPLICANT_SESSION;
             var grade_dtls = db.GRADE_SHEET_DETAIL.ToList().OrderBy(x => x.ID);
@@ -47,7 +48,7 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
             String ad = Server.MapPath("~/Views/Shared/Report/Printfooter.html");
             String ad2 = Server.MapPath("~/Views/Shared/Report/Printheader.html");
             var customSwitches = string.Format(
-               "--header-spacing \"10\" --footer-html \"{1}\" --title \"Balam Book\" --footer-spacing \"0\" ", ad2, ad);
+               "--header-html \"{0}\" --header-spacing \"10\" --footer-html \"{1}\" --title \"Balam Book\" --footer-spacing \"0\" ", ad2, ad);
             BalamViewModel filevmm = new BalamViewModel();
             ViewBag.std_dtls = student_data;
             ViewBag.master_level = master_level;

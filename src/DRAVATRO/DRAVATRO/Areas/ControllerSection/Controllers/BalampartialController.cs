@@ -31,7 +31,7 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
                 arrayList.Add(course_list);
             }
             ViewBag.course_list = arrayList;
-            List<Tabulationsummery> res_statistics = db.Database.SqlQuery<Tabulationsummery>(" SELECT T1.LETTER_GRADE,COUNT(*) AS CNT FROM FINAL_GRADE_SHEET T1 WHERE T1.PROGRAM_ID="+program_id+" AND T1.SESSION_ID="+ac_session_id+" GROUP BY T1.LETTER_GRADE,T1.STD_CGPA ORDER BY T1.STD_CGPA DESC").ToList();
+            List<Tabulationsummery> res_statistics = db.Database.SqlQuery<Tabulationsummery>(" SELECT T1.LETTER_GRADE,COUNT(*) AS CNT FROM FINAL_GRADE_SHEET T1 WHERE T1.PROGRAM_ID="+program_id+" AND T1.SESSION_ID="+ac_session_id+" GROUP BY T1.LETTER_GRADE ORDER BY MAX(T1.STD_CGPA) DESC").ToList();
             ViewBag.res_statistics = res_statistics;
             BalamViewModel model = new BalamViewModel();
             model.GRADE_SHEET_DETAIL = db.GRADE_SHEET_DETAIL.ToList();

@@ -59,15 +59,15 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
                 int sstdid = stdInfo.SEMESTER_STUDENT_ID;
 
                 List<TabulationSheetModel> tabulationsheet = db.Database.SqlQuery<TabulationSheetModel>(" SELECT T1.INTERNAL_MARKS,T1.COURSE_CODE,T2.COURSE_NAME,T2.COURSE_CREDIT,CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.AVG_MARKS ELSE T1.SUPL_AVG_MARKS END AVG_MARKS,CASE WHEN(T1.AVG_MARKS > T1.SUPL_AVG_MARKS OR T1.SUPL_AVG_MARKS IS NULL) THEN T1.LETTER_GRADE ELSE T1.LETTER_GRADE_SUPL END LETTER_GRADE,CASE WHEN(T1.AVG_MARKS > T1.SUPL_AVG_MARKS OR T1.SUPL_AVG_MARKS IS NULL) THEN T1.GRADE_POINT ELSE T1.GRADE_POINT_SUPL END GRADE_POINT,CASE WHEN(T1.AVG_MARKS > T1.SUPL_AVG_MARKS OR T1.SUPL_AVG_MARKS IS NULL) THEN T1.CREDIT_EARNED ELSE T1.CREDIT_EARNED_SUPL END CREDIT_EARNED FROM ACA_SEMESTER_STD_COURSE T1 INNER JOIN MASTER_COURSE T2 ON T1.COURSE_CODE=T2.COURSE_CODE AND T1.SEMESTER_ID=T2.SEMESTER_ID AND T2.PROGRAM_ID=T1.PROGRAM_ID AND T1.YEAR=T2.YEAR WHERE T1.SEMESTER_STUDENT_ID=" + sstdid + " AND T1.SEMESTER_ID = " + intsemesterid + " AND T1.IS_FINAL=2 ORDER BY T2.ORDER_BY ASC ").ToList();
-                Tabulationsummery tabulationsummery = db.Database.SqlQuery<Tabulationsummery>(" SELECT SUM((CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.GRADE_POINT ELSE T1.GRADE_POINT_SUPL END)*(CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.CREDIT_EARNED ELSE T1.CREDIT_EARNED_SUPL END)) AS TPS,ROUND(AVG((CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.GRADE_POINT ELSE T1.GRADE_POINT_SUPL END)), 2) AS AVG_POINT,SUM(CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.CREDIT_EARNED ELSE T1.CREDIT_EARNED_SUPL END) AS EC FROM ACA_SEMESTER_STD_COURSE T1 WHERE T1.SEMESTER_STUDENT_ID=" + sstdid + " AND T1.YEAR=" + yearid + "").FirstOrDefault();
+                Tabulationsummery tabulationsummery = db.Database.SqlQuery<Tabulationsummery>(" SELECT COALESCE(SUM((CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.GRADE_POINT ELSE T1.GRADE_POINT_SUPL END)*(CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.CREDIT_EARNED ELSE T1.CREDIT_EARNED_SUPL END)), 0) AS TPS,COALESCE(ROUND(AVG((CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.GRADE_POINT ELSE T1.GRADE_POINT_SUPL END)), 2), 0) AS AVG_POINT,COALESCE(SUM(CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.CREDIT_EARNED ELSE T1.CREDIT_EARNED_SUPL END), 0) AS EC FROM ACA_SEMESTER_STD_COURSE T1 WHERE T1.SEMESTER_STUDENT_ID=" + sstdid + " AND T1.YEAR=" + yearid + "").FirstOrDefault();
 
                 var tps = tabulationsummery.TPS;
                 var ec = tabulationsummery.EC;
-                var gpl = tps / ec;
+                var gpl = ec == 0 ? 0 : tps / ec;
 
                 Tabulationsummery gradepointletter = db.Database.SqlQuery<Tabulationsummery>("SELECT T2.LETTER_GRADE AS GPL,T2.REMARKS FROM GRADE_SHEET_DETAIL T2 WHERE " + gpl + ">=T2.MINIMUM_GRADE AND " + gpl + "<= T2.MAXIMUM_GRADE").FirstOrDefault();
-                string gplvalue = gradepointletter.GPL;
-                string remarks = gradepointletter.REMARKS;
+                string gplvalue = gradepointletter?.GPL;
+                string remarks = gradepointletter?.REMARKS;
 
                 var grade_sheet_details = db.GRADE_SHEET_DETAIL.ToList().OrderBy(x => x.ID);
 
@@ -94,6 +94,7 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
             var obj = new {stdInfo,grade_sheet_details,sem_list };
             returnData.Add(obj);
             decimal remarks_point = 0;
+            int result_semesters = 0;
             foreach (MASTER_SEMESTER sem in sem_list)
             {
                 intsemesterid = Convert.ToInt32(sem.ID);
@@ -105,22 +106,23 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
                     int sstdid = semInfo.SEMESTER_STUDENT_ID;
 
                     List<TabulationSheetModel> tabulationsheet = db.Database.SqlQuery<TabulationSheetModel>(" SELECT T1.INTERNAL_MARKS,T1.COURSE_CODE,T2.COURSE_NAME,T2.COURSE_CREDIT,CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.AVG_MARKS ELSE T1.SUPL_AVG_MARKS END AVG_MARKS,CASE WHEN(T1.AVG_MARKS > T1.SUPL_AVG_MARKS OR T1.SUPL_AVG_MARKS IS NULL) THEN T1.LETTER_GRADE ELSE T1.LETTER_GRADE_SUPL END LETTER_GRADE,CASE WHEN(T1.AVG_MARKS > T1.SUPL_AVG_MARKS OR T1.SUPL_AVG_MARKS IS NULL) THEN T1.GRADE_POINT ELSE T1.GRADE_POINT_SUPL END GRADE_POINT,CASE WHEN(T1.AVG_MARKS > T1.SUPL_AVG_MARKS OR T1.SUPL_AVG_MARKS IS NULL) THEN T1.CREDIT_EARNED ELSE T1.CREDIT_EARNED_SUPL END CREDIT_EARNED FROM ACA_SEMESTER_STD_COURSE T1 INNER JOIN MASTER_COURSE T2 ON T1.COURSE_CODE=T2.COURSE_CODE AND T1.SEMESTER_ID=T2.SEMESTER_ID AND T2.PROGRAM_ID=T1.PROGRAM_ID AND T1.YEAR=T2.YEAR WHERE T1.SEMESTER_STUDENT_ID=" + sstdid + " AND T1.SEMESTER_ID = " + intsemesterid+ " AND T1.IS_FINAL=2 ORDER BY T2.ORDER_BY ASC ").ToList();
-                    Tabulationsummery tabulationsummery = db.Database.SqlQuery<Tabulationsummery>(" SELECT SUM((CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.GRADE_POINT ELSE T1.GRADE_POINT_SUPL END)*(CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.CREDIT_EARNED ELSE T1.CREDIT_EARNED_SUPL END)) AS TPS,ROUND(AVG((CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.GRADE_POINT ELSE T1.GRADE_POINT_SUPL END)), 2) AS AVG_POINT,SUM(CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.CREDIT_EARNED ELSE T1.CREDIT_EARNED_SUPL END) AS EC FROM ACA_SEMESTER_STD_COURSE T1 WHERE T1.SEMESTER_STUDENT_ID=" + sstdid + " AND T1.YEAR=" + yearid + "").FirstOrDefault();
+                    Tabulationsummery tabulationsummery = db.Database.SqlQuery<Tabulationsummery>(" SELECT COALESCE(SUM((CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.GRADE_POINT ELSE T1.GRADE_POINT_SUPL END)*(CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.CREDIT_EARNED ELSE T1.CREDIT_EARNED_SUPL END)), 0) AS TPS,COALESCE(ROUND(AVG((CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.GRADE_POINT ELSE T1.GRADE_POINT_SUPL END)), 2), 0) AS AVG_POINT,COALESCE(SUM(CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.CREDIT_EARNED ELSE T1.CREDIT_EARNED_SUPL END), 0) AS EC FROM ACA_SEMESTER_STD_COURSE T1 WHERE T1.SEMESTER_STUDENT_ID=" + sstdid + " AND T1.YEAR=" + yearid + "").FirstOrDefault();
 
                     var tps = tabulationsummery.TPS;
                     var ec = tabulationsummery.EC;
-                    var gpl = tps / ec;
+                    var gpl = ec == 0 ? 0 : tps / ec;
 
                     remarks_point = remarks_point + gpl;
+                    if (tabulationsheet.Count > 0) { result_semesters++; }
 
                     Tabulationsummery gradepointletter = db.Database.SqlQuery<Tabulationsummery>("SELECT T2.LETTER_GRADE AS GPL,T2.REMARKS FROM GRADE_SHEET_DETAIL T2 WHERE " + gpl + ">=T2.MINIMUM_GRADE AND " + gpl + "<= T2.MAXIMUM_GRADE").FirstOrDefault();
                     var returnobj = new { tabulationsheet,tabulationsummery };
                     returnData.Add(returnobj);
                 }
             }
-            remarks_point = remarks_point / 2;
+            if (result_semesters > 0) { remarks_point = remarks_point / result_semesters; }
             Tabulationsummery remarks = db.Database.SqlQuery<Tabulationsummery>("SELECT T2.LETTER_GRADE AS GPL,T2.REMARKS FROM GRADE_SHEET_DETAIL T2 WHERE " + remarks_point + ">=T2.MINIMUM_GRADE AND " + remarks_point + "<= T2.MAXIMUM_GRADE").FirstOrDefault();
-            string remarks_ponit = remarks.REMARKS;
+            string remarks_ponit = remarks?.REMARKS;
             returnData.Add(remarks_ponit);
 
             return Json(returnData, JsonRequestBehavior.AllowGet);
@@ -176,11 +178,13 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
             var sem_list = db.MASTER_SEMESTER.Where(x => x.LEVEL_ID == levelid).ToList();
             if(semesterid>0){ sem_list = db.MASTER_SEMESTER.Where(x => x.LEVEL_ID == levelid && x.ID == semesterid).ToList(); }
             MarksheetStdInfo stdInfo = (db.Database.SqlQuery<MarksheetStdInfo>(" SELECT T7.LEVEL_NAME,T1.REG_NO,T1.ROLL,T1.ID,T1.STUDENT_ID,T1.FULL_NAME,T2.ID AS SEMESTER_STUDENT_ID,T3.FACULTY_NAME,T4.DEPARTMENT_NAME,T5.PROGRAM_NAME,T6.APPLICANT_SESSION FROM ACADEMIC_STUDENT_PERSONAL T1 INNER JOIN ACA_SEMESTER_OFFER_STD T2 ON T1.STUDENT_ID=T2.STUDENT_ID AND T1.PROGRAM_ID=T2.PROGRAM_ID INNER JOIN MASTER_FACULTY T3 ON T1.FACULTY_ID=T3.ID INNER JOIN MASTER_DEPARTMENT T4 ON T1.DEPARTMENT_ID=T4.ID INNER JOIN MASTER_ACADEMIC_PROGRAM T5 ON T1.PROGRAM_ID=T5.ID INNER JOIN MASTER_APPLICANT_SESSION T6 ON T1.SESSION_ID=T6.ID INNER JOIN MASTER_LEVEL T7 ON T7.ID="+levelid+" WHERE T2.YEAR=" + yearid + " AND T1.STUDENT_ID='" + studentid + "'").FirstOrDefault());
+            if (stdInfo == null) { return HttpNotFound(); }
             var grade_sheet_details = db.GRADE_SHEET_DETAIL.ToList().OrderBy(x => x.ID);
 
             List<TabulationSheetModel> tabulationsheet = new List<TabulationSheetModel>();
             List<TabulationSheetModel> tabulationsheet1 = new List<TabulationSheetModel>();
             decimal gpl=0;
+            int result_semesters = 0;
             foreach (MASTER_SEMESTER sem in sem_list) {
 
                 semesterid = Convert.ToInt32(sem.ID);
@@ -193,13 +197,14 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
                     int sstdid = semInfo.SEMESTER_STUDENT_ID;
 
                     var tabulationsheet_result = db.Database.SqlQuery<TabulationSheetModel>(" SELECT T1.INTERNAL_MARKS,T1.COURSE_CODE,T2.COURSE_NAME,T2.COURSE_CREDIT,CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.AVG_MARKS ELSE T1.SUPL_AVG_MARKS END AVG_MARKS,CASE WHEN(T1.AVG_MARKS > T1.SUPL_AVG_MARKS OR T1.SUPL_AVG_MARKS IS NULL) THEN T1.LETTER_GRADE ELSE T1.LETTER_GRADE_SUPL END LETTER_GRADE,CASE WHEN(T1.AVG_MARKS > T1.SUPL_AVG_MARKS OR T1.SUPL_AVG_MARKS IS NULL) THEN T1.GRADE_POINT ELSE T1.GRADE_POINT_SUPL END GRADE_POINT,CASE WHEN(T1.AVG_MARKS > T1.SUPL_AVG_MARKS OR T1.SUPL_AVG_MARKS IS NULL) THEN T1.CREDIT_EARNED ELSE T1.CREDIT_EARNED_SUPL END CREDIT_EARNED FROM ACA_SEMESTER_STD_COURSE T1 INNER JOIN MASTER_COURSE T2 ON T1.COURSE_CODE=T2.COURSE_CODE AND T1.SEMESTER_ID=T2.SEMESTER_ID AND T2.PROGRAM_ID=T1.PROGRAM_ID AND T1.YEAR=T2.YEAR WHERE T1.SEMESTER_STUDENT_ID=" + sstdid + " AND T1.SEMESTER_ID = " + semesterid+ " AND T1.IS_FINAL=2 ORDER BY T2.ORDER_BY ASC ").ToList();
-                    Tabulationsummery tabulationsummery = db.Database.SqlQuery<Tabulationsummery>(" SELECT SUM((CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.GRADE_POINT ELSE T1.GRADE_POINT_SUPL END)*(CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.CREDIT_EARNED ELSE T1.CREDIT_EARNED_SUPL END)) AS TPS,ROUND(AVG((CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.GRADE_POINT ELSE T1.GRADE_POINT_SUPL END)), 2) AS AVG_POINT,SUM(CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.CREDIT_EARNED ELSE T1.CREDIT_EARNED_SUPL END) AS EC FROM ACA_SEMESTER_STD_COURSE T1 WHERE T1.SEMESTER_STUDENT_ID=" + sstdid + " AND T1.YEAR=" + yearid + "").FirstOrDefault();
+                    Tabulationsummery tabulationsummery = db.Database.SqlQuery<Tabulationsummery>(" SELECT COALESCE(SUM((CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.GRADE_POINT ELSE T1.GRADE_POINT_SUPL END)*(CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.CREDIT_EARNED ELSE T1.CREDIT_EARNED_SUPL END)), 0) AS TPS,COALESCE(ROUND(AVG((CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.GRADE_POINT ELSE T1.GRADE_POINT_SUPL END)), 2), 0) AS AVG_POINT,COALESCE(SUM(CASE WHEN (T1.AVG_MARKS>T1.SUPL_AVG_MARKS OR T1.TOTAL_MARKS_SUPL IS NULL) THEN T1.CREDIT_EARNED ELSE T1.CREDIT_EARNED_SUPL END), 0) AS EC FROM ACA_SEMESTER_STD_COURSE T1 WHERE T1.SEMESTER_STUDENT_ID=" + sstdid + " AND T1.YEAR=" + yearid + "").FirstOrDefault();
 
                     var tps = tabulationsummery.TPS;
                     var ec = tabulationsummery.EC;
-                    var gpl_point = tps / ec;
+                    var gpl_point = ec == 0 ? 0 : tps / ec;
 
                     gpl = gpl + gpl_point;
+                    if (tabulationsheet_result.Count > 0) { result_semesters++; }
                     Tabulationsummery gradepointletter = db.Database.SqlQuery<Tabulationsummery>("SELECT T2.LETTER_GRADE AS GPL,T2.REMARKS FROM GRADE_SHEET_DETAIL T2 WHERE " + gpl_point + ">=T2.MINIMUM_GRADE AND " + gpl_point + "<= T2.MAXIMUM_GRADE").FirstOrDefault();
 
                     if (semesterid % 2 == 1)
@@ -213,10 +218,10 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
                 }
             }
 
-            if(semester_id=="") { gpl = gpl / 2; }
+            if(semester_id=="" && result_semesters > 0) { gpl = gpl / result_semesters; }
 
             Tabulationsummery remarks = db.Database.SqlQuery<Tabulationsummery>("SELECT T2.LETTER_GRADE AS GPL,T2.REMARKS FROM GRADE_SHEET_DETAIL T2 WHERE " + gpl + ">=T2.MINIMUM_GRADE AND " + gpl + "<= T2.MAXIMUM_GRADE").FirstOrDefault();
-            string remarks_ponit = remarks.REMARKS;
+            string remarks_ponit = remarks?.REMARKS;
 
 
             ViewModel viewModel = new ViewModel();

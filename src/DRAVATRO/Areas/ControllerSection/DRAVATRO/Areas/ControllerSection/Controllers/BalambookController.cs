@@ -89,7 +89,7 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
                     yearly_mark_summery_arr.Add(yearly_mark_summery);
                 }
             }
-            var res_statistics = db.Database.SqlQuery<Tabulationsummery>(" SELECT T1.LETTER_GRADE,COUNT(*) AS CNT FROM FINAL_GRADE_SHEET T1 WHERE T1.PROGRAM_ID=" + program_id + " AND T1.SESSION_ID=" + session_id + " GROUP BY T1.LETTER_GRADE,T1.STD_CGPA ORDER BY T1.STD_CGPA DESC").ToList();
+            var res_statistics = db.Database.SqlQuery<Tabulationsummery>(" SELECT T1.LETTER_GRADE,COUNT(*) AS CNT FROM FINAL_GRADE_SHEET T1 WHERE T1.PROGRAM_ID=" + program_id + " AND T1.SESSION_ID=" + session_id + " GROUP BY T1.LETTER_GRADE ORDER BY MAX(T1.STD_CGPA) DESC").ToList();
             ViewBag.res_statistics = res_statistics;
             ViewBag.course_list = course_list_arr;
             ViewBag.marks_list = marks_list_arr;
@@ -148,7 +148,7 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
                     yearly_mark_summery_arr.Add(yearly_mark_summery);
                 }
             }
-            var res_statistics = db.Database.SqlQuery<Tabulationsummery>(" SELECT T1.LETTER_GRADE,COUNT(*) AS CNT FROM FINAL_GRADE_SHEET T1 WHERE T1.PROGRAM_ID=" + program_id + " AND T1.SESSION_ID=" + session_id + " GROUP BY T1.LETTER_GRADE,T1.STD_CGPA ORDER BY T1.STD_CGPA DESC").ToList();
+            var res_statistics = db.Database.SqlQuery<Tabulationsummery>(" SELECT T1.LETTER_GRADE,COUNT(*) AS CNT FROM FINAL_GRADE_SHEET T1 WHERE T1.PROGRAM_ID=" + program_id + " AND T1.SESSION_ID=" + session_id + " GROUP BY T1.LETTER_GRADE ORDER BY MAX(T1.STD_CGPA) DESC").ToList();
             ViewBag.res_statistics = res_statistics;
             ViewBag.course_list = course_list_arr;
             ViewBag.marks_list = marks_list_arr;
