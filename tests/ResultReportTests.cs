@@ -168,5 +168,40 @@ INSERT INTO ACA_SEMESTER_STD_COURSE (SEMESTER_STUDENT_ID, COURSE_CODE, PROGRAM_I
             // Student 4502 earns 3 credits (TPS 7) in the 1st and 5 credits (TPS 14) in the 2nd semester: (7 + 14) / (3 + 5) = 2.63, not the mean (1.13 + 2.75) / 2 of the semesters' average points.
             Assert.Equal(new[] { "4501 A+ B-: 19 A- 17 B+ 3.60 A- Very Good", "4502 C C+: 7 F 14 B- 2.63 C+ Average" }, Yearly(Json(site, "/YearlyTabulation/get_result?" + Filter + "&LEVEL_ID=1&YEAR=2025")));
         }
+
+        [Fact]
+        public void Yearly_tabulation_gives_each_student_of_the_level_his_own_letter_without_earned_credits_or_matching_band()
+        {
+            var site = Fixture();
+            // 4503 sits only the 3rd semester (level 2); 4502 failed every course of level 1, so earned no credit: 0.00 F Fail.
+            Site.Sql(@"UPDATE ACA_SEMESTER_OFFER_STD SET STUDENT_ID='4503' WHERE ID=4005; UPDATE ACA_SEMESTER_STD_COURSE SET GRADE_POINT=0, LETTER_GRADE='F', CREDIT_EARNED=0 WHERE SEMESTER_STUDENT_ID IN (4002,4004);
+INSERT INTO ACA_SEMESTER_STD_COURSE (SEMESTER_STUDENT_ID, COURSE_CODE, PROGRAM_ID, LEVEL_ID, SEMESTER_ID, YEAR, IS_FINAL, TOTAL_MARKS, GRADE_POINT, LETTER_GRADE, CREDIT_ATTEMPED, CREDIT_EARNED) VALUES (4005,'T5-301',4001,2,3,2025,2,80,4,'A+',4,4)");
+            var url = "/YearlyTabulation/get_result?" + Filter + "&LEVEL_ID=1&YEAR=2025";
+            Assert.Equal(new[] { "4501 A+ B-: 19 A- 17 B+ 3.60 A- Very Good", "4502 F F: 0 F 0 F 0.00 F Fail" }, Yearly(Json(site, url)));
+            // Points above the 4-point scale match no band: 4502's letters and remarks stay empty, not 4501's.
+            Site.Sql("UPDATE ACA_SEMESTER_STD_COURSE SET GRADE_POINT=5, CREDIT_EARNED=CREDIT_ATTEMPED WHERE SEMESTER_STUDENT_ID IN (4002,4004)");
+            Assert.Equal(new[] { "4501 A+ B-: 19 A- 17 B+ 3.60 A- Very Good", "4502 F F: 25  25  5.00  " }, Yearly(Json(site, url)));
+            Assert.Equal("", Json(site, "/TabulationSheet/get_result?" + Filter + "&SEMESTER_ID=1&YEAR=2025").GetProperty("result_list")[1].GetProperty("Third").ToString());
+            InOrder(Pdf(site, "/TabulationSheet/ExportPdf?" + Filter + "&SEMESTER_ID=1&YEAR=2025"), "4501", "A-", "4502", "5.00", "T5 Head Rahman");
+        }
+
+        [Fact]
+        public void Reports_leave_committee_names_empty_for_an_empty_slot_a_missing_personal_record_or_no_committee()
+        {
+            var site = Fixture();
+            // First an empty member slot and a member without a personal record, then no committee at all for the program and year.
+            Site.Sql("UPDATE ACA_EXAM_COMMITTEE SET MEMBER2=NULL WHERE PROGRAM_ID=4001; DELETE FROM HR_PERSONALINFO WHERE EMPLOYEE_ID='T5E4'");
+            foreach (var names in new[] { "T5 Head Rahman|T5 Member Akter||", "|||" })
+            {
+                var q = Filter + "&SEMESTER_ID=1&LEVEL_ID=1&YEAR=2025";
+                Func<string, string[], string> of = (url, keys) => { var r = Json(site, url + q); return string.Join("|", keys.Select(k => r.GetProperty(k).ToString())); };
+                Assert.Equal(names, of("/TabulationSheet/get_result?", new[] { "committe1", "committee2", "committee3", "committee4" }));
+                Assert.Equal(names, of("/SummeryResult/get_result?", new[] { "chairman", "member1", "member2", "member3" }));
+                Assert.Equal(names, of("/DetailedMarksheet/get_result?", new[] { "Item3", "Item4", "Item5", "Item6" }));
+                Assert.Equal(names, of("/YearlyTabulation/get_result?", new[] { "exr_name", "Mexr_name", "Mexr_name1", "ExHou_name" }));
+                Assert.Contains("<td>" + names.Replace("|", "</td><td>") + "</td>", site.Get("/ReportPartial/ExamCommittee?program_id=4001&semester_id=1&exam_year=2025"));
+                Site.Sql("DELETE FROM ACA_EXAM_COMMITTEE WHERE PROGRAM_ID=4001");
+            }
+        }
     }
 }

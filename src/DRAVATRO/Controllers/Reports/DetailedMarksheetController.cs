@@ -64,17 +64,17 @@ namespace DRAVATRO.Controllers.Reports
                 student_army.Add(packet);
             }
             var required_course_list = db.Database.SqlQuery<DetailedMarkModel>(" SELECT T1.ID,T1.COURSE_CODE,T1.COURSE_NAME,T1.COURSE_CREDIT,T1.COURSE_TYPE FROM MASTER_COURSE T1 WHERE T1.FACULTY_ID={0} AND T1.DEPARTMENT_ID={1} AND T1.PROGRAM_ID={2} AND T1.SEMESTER_ID={3} AND T1.YEAR={4}", faculty_id, dept_id, programe_id, semester_id, exam_year).ToList().OrderBy(x => x.COURSE_CODE).ToList();
-            var exam_committee = db.ACA_EXAM_COMMITTEE.Where(x => x.PROGRAM_ID == programe_id && x.SEMESTER_ID == semester_id && x.YEAR == exam_year).FirstOrDefault();
+            var exam_committee = db.ACA_EXAM_COMMITTEE.Where(x => x.PROGRAM_ID == programe_id && x.SEMESTER_ID == semester_id && x.YEAR == exam_year).FirstOrDefault() ?? new ACA_EXAM_COMMITTEE();
 
             var head = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.COMMITTEE_HEAD).FirstOrDefault();
             var member1 = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.MEMBER1).FirstOrDefault();
             var member2 = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.MEMBER2).FirstOrDefault();
             var member3 = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.MEMBER3).FirstOrDefault();
 
-            string mHead = head.EMPLOYEE_NAME;
-            string mMember1 = member1.EMPLOYEE_NAME;
-            string mMember2 = member2.EMPLOYEE_NAME;
-            string mMember3 = member3.EMPLOYEE_NAME;
+            string mHead = head?.EMPLOYEE_NAME;
+            string mMember1 = member1?.EMPLOYEE_NAME;
+            string mMember2 = member2?.EMPLOYEE_NAME;
+            string mMember3 = member3?.EMPLOYEE_NAME;
 
 
 

@@ -68,11 +68,11 @@ namespace DRAVATRO.Controllers.Reports
             int exam_year = Convert.ToInt32(Request["YEAR"]);
             var result = db.Database.SqlQuery<Tabulationsummery>(" SELECT T1.STUDENT_ID,T1.GPA AS AVG_POINT,T1.GPL,T1.REMARKS FROM SEMESTER_STD_GRADE_INFO T1"
                             +" WHERE T1.SEMESTER_ID="+semester_id+" AND T1.YEAR="+exam_year+" AND T1.PROGRAM_ID="+programe_id+" ORDER BY T1.STUDENT_ID ASC").ToList();
-            var exam_committee = db.ACA_EXAM_COMMITTEE.Where(x => x.PROGRAM_ID == programe_id && x.SEMESTER_ID == semester_id && x.YEAR == exam_year).FirstOrDefault();
-            var chairman = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.COMMITTEE_HEAD).FirstOrDefault().EMPLOYEE_NAME;
-            var member1 = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.MEMBER1).FirstOrDefault().EMPLOYEE_NAME;
-            var member2 = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.MEMBER2).FirstOrDefault().EMPLOYEE_NAME;
-            var member3 = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.MEMBER3).FirstOrDefault().EMPLOYEE_NAME;
+            var exam_committee = db.ACA_EXAM_COMMITTEE.Where(x => x.PROGRAM_ID == programe_id && x.SEMESTER_ID == semester_id && x.YEAR == exam_year).FirstOrDefault() ?? new ACA_EXAM_COMMITTEE();
+            var chairman = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.COMMITTEE_HEAD).FirstOrDefault()?.EMPLOYEE_NAME;
+            var member1 = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.MEMBER1).FirstOrDefault()?.EMPLOYEE_NAME;
+            var member2 = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.MEMBER2).FirstOrDefault()?.EMPLOYEE_NAME;
+            var member3 = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.MEMBER3).FirstOrDefault()?.EMPLOYEE_NAME;
             var response = new
             {
                 result = result,

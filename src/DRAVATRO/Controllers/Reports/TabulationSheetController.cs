@@ -76,9 +76,9 @@ namespace DRAVATRO.Controllers.Reports
 
                 var point = summery.AVG_POINT;
 
-                var lg = db.Database.SqlQuery<Tabulationsummery>("SELECT T2.LETTER_GRADE AS GPL FROM GRADE_SHEET_DETAIL T2 WHERE " + point + ">=T2.MINIMUM_GRADE AND " + point + "<= T2.MAXIMUM_GRADE").FirstOrDefault();
+                var lg = db.Database.SqlQuery<Tabulationsummery>("SELECT T2.LETTER_GRADE AS GPL FROM GRADE_SHEET_DETAIL T2 WHERE {0}>=T2.MINIMUM_GRADE AND {0}<= T2.MAXIMUM_GRADE", point).FirstOrDefault();
 
-                var gp_letter = lg.GPL;
+                var gp_letter = lg?.GPL;
 
                 var result = new { Student_id = item.STUDENT_ID, First = query, Second = summery, Third = gp_letter };
 
@@ -86,7 +86,7 @@ namespace DRAVATRO.Controllers.Reports
             }
             var course = db.Database.SqlQuery<TabulationsheetModel>(" SELECT T1.ID,T1.COURSE_CODE,T1.COURSE_NAME,T1.COURSE_CREDIT,T1.COURSE_TYPE FROM MASTER_COURSE T1 WHERE T1.FACULTY_ID=" + faculty_id + " AND T1.DEPARTMENT_ID=" + dept_id + " AND T1.PROGRAM_ID=" + programe_id + " AND T1.SEMESTER_ID=" + semester_id + " AND T1.YEAR=" + exam_year).ToList().OrderBy(x => x.COURSE_CODE).ToList();
 
-            var exam_committee = db.ACA_EXAM_COMMITTEE.Where(x => x.PROGRAM_ID == programe_id && x.SEMESTER_ID == semester_id && x.YEAR == exam_year).FirstOrDefault();
+            var exam_committee = db.ACA_EXAM_COMMITTEE.Where(x => x.PROGRAM_ID == programe_id && x.SEMESTER_ID == semester_id && x.YEAR == exam_year).FirstOrDefault() ?? new ACA_EXAM_COMMITTEE();
 
             var c = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.COMMITTEE_HEAD).FirstOrDefault();
             var m1 = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.MEMBER1).FirstOrDefault();
@@ -94,10 +94,10 @@ namespace DRAVATRO.Controllers.Reports
             var m3 = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.MEMBER3).FirstOrDefault();
 
 
-            var committee_head = c.EMPLOYEE_NAME;
-            var member1 = m1.EMPLOYEE_NAME;
-            var member2 = m2.EMPLOYEE_NAME;
-            var member3 = m3.EMPLOYEE_NAME;
+            var committee_head = c?.EMPLOYEE_NAME;
+            var member1 = m1?.EMPLOYEE_NAME;
+            var member2 = m2?.EMPLOYEE_NAME;
+            var member3 = m3?.EMPLOYEE_NAME;
 
             var result1 = new { course_list = course, result_list, committe1 = committee_head, committee2 = member1, committee3 = member2, committee4 = member3 };
 
@@ -130,9 +130,9 @@ namespace DRAVATRO.Controllers.Reports
 
                 var point = summery.AVG_POINT;
 
-                var lg = db.Database.SqlQuery<Tabulationsummery>("SELECT T2.LETTER_GRADE AS GPL FROM GRADE_SHEET_DETAIL T2 WHERE " + point + ">=T2.MINIMUM_GRADE AND " + point + "<= T2.MAXIMUM_GRADE").FirstOrDefault();
+                var lg = db.Database.SqlQuery<Tabulationsummery>("SELECT T2.LETTER_GRADE AS GPL FROM GRADE_SHEET_DETAIL T2 WHERE {0}>=T2.MINIMUM_GRADE AND {0}<= T2.MAXIMUM_GRADE", point).FirstOrDefault();
 
-                var letter = lg.GPL;
+                var letter = lg?.GPL;
 
                 result_list.Add(query);
                 summery_list.Add(summery);

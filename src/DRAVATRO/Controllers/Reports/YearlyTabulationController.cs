@@ -70,12 +70,14 @@ namespace DRAVATRO.Controllers.Reports
                 type11 = 7;
                 type21 = 8;
             }
-            var lst1 = db.Database.SqlQuery<TabulationsheetModel>(" SELECT MIN(T1.SEMESTER_STUDENT_ID) AS ID,T2.STUDENT_ID FROM ACA_SEMESTER_STD_COURSE T1 INNER JOIN ACA_SEMESTER_OFFER_STD T2 ON T1.SEMESTER_STUDENT_ID = T2.ID WHERE T1.YEAR=" + exam_year + " AND T1.PROGRAM_ID=" + programe_id + " GROUP BY T2.STUDENT_ID ORDER BY T2.STUDENT_ID ASC").ToList();
+            var lst1 = db.Database.SqlQuery<TabulationsheetModel>(" SELECT MIN(T1.SEMESTER_STUDENT_ID) AS ID,T2.STUDENT_ID FROM ACA_SEMESTER_STD_COURSE T1 INNER JOIN ACA_SEMESTER_OFFER_STD T2 ON T1.SEMESTER_STUDENT_ID = T2.ID WHERE T1.YEAR=" + exam_year + " AND T1.PROGRAM_ID=" + programe_id + " AND T1.SEMESTER_ID IN (" + type11 + "," + type21 + ") GROUP BY T2.STUDENT_ID ORDER BY T2.STUDENT_ID ASC").ToList();
             ArrayList In_pgm_Data = new ArrayList();
             string remarks = "";
             string remarks_grade = "";
             foreach (var Itm in lst1)
             {
+                remarks = "";
+                remarks_grade = "";
                 var split = Itm.ID;
                 var lstCoursGRd11 = db.Database.SqlQuery<TabulationsheetModel>(" SELECT T1.COURSE_CODE,T1.INTERNAL_MARKS,T1.FIRST_EXAMINER_MARKS,T1.SECOND_EXAMINER_MARKS,T1.THIRD_EXAMINER_MARKS,T1.TOTAL_MARKS,T1.GRADE_POINT,T1.LETTER_GRADE,T1.CREDIT_EARNED,(T1.CREDIT_EARNED*T1.GRADE_POINT) AS PS,T1.AVG_MARKS FROM ACA_SEMESTER_STD_COURSE T1 INNER JOIN MASTER_COURSE T2 ON T1.COURSE_CODE=T2.COURSE_CODE INNER JOIN ACA_SEMESTER_OFFER_STD T3 ON T3.ID=T1.SEMESTER_STUDENT_ID WHERE T3.STUDENT_ID=" + Itm.STUDENT_ID + " AND T1.YEAR='" + exam_year + "' AND T1.SEMESTER_ID=" + type11 + " ORDER BY T2.ORDER_BY ASC ").ToList();
                 var query1 = db.Database.SqlQuery<Tabulationsummery>(" SELECT CASE WHEN ROUND(SUM(T1.CREDIT_EARNED*T1.GRADE_POINT)) IS NULL THEN 0 ELSE ROUND(SUM(T1.CREDIT_EARNED*T1.GRADE_POINT)) END TPS,CASE WHEN ROUND(AVG(T1.GRADE_POINT), 2) IS NULL THEN 0 ELSE ROUND(AVG(T1.GRADE_POINT), 2) END AVG_POINT,CASE WHEN SUM(T1.CREDIT_EARNED) IS NULL THEN 0 ELSE SUM(T1.CREDIT_EARNED) END EC FROM ACA_SEMESTER_STD_COURSE T1 INNER JOIN ACA_SEMESTER_OFFER_STD T2 ON T2.ID=T1.SEMESTER_STUDENT_ID WHERE T2.STUDENT_ID=" + Itm.STUDENT_ID + " AND T1.YEAR='" + exam_year + "'  AND T2.SEMESTER_ID=" + type11).FirstOrDefault();
@@ -83,21 +85,21 @@ namespace DRAVATRO.Controllers.Reports
                 var avgTPS11 = query1.TPS;
                 var avgEC11 = query1.EC;
 
-                var sstuds1 = db.Database.SqlQuery<Tabulationsummery>("SELECT T2.LETTER_GRADE AS GPL FROM GRADE_SHEET_DETAIL T2 WHERE " + avgGrade11 + ">=T2.MINIMUM_GRADE AND " + avgGrade11 + "<= T2.MAXIMUM_GRADE").FirstOrDefault();
-                var gpLetter1 = sstuds1.GPL;
+                var sstuds1 = db.Database.SqlQuery<Tabulationsummery>("SELECT T2.LETTER_GRADE AS GPL FROM GRADE_SHEET_DETAIL T2 WHERE {0}>=T2.MINIMUM_GRADE AND {0}<= T2.MAXIMUM_GRADE", avgGrade11).FirstOrDefault();
+                var gpLetter1 = sstuds1?.GPL;
                 var lstCoursGRd21 = db.Database.SqlQuery<TabulationsheetModel>(" SELECT T1.COURSE_CODE,MIN(T1.INTERNAL_MARKS) AS INTERNAL_MARKS,MIN(T1.FIRST_EXAMINER_MARKS) AS FIRST_EXAMINER_MARKS,MIN(T1.SECOND_EXAMINER_MARKS) AS SECOND_EXAMINER_MARKS,MIN(T1.THIRD_EXAMINER_MARKS) AS THIRD_EXAMINER_MARKS,MIN(T1.TOTAL_MARKS) AS TOTAL_MARKS,MIN(T1.GRADE_POINT) AS GRADE_POINT,MAX(T1.LETTER_GRADE) AS LETTER_GRADE,MIN(T1.CREDIT_EARNED) AS CREDIT_EARNED,MIN(T1.CREDIT_EARNED*T1.GRADE_POINT) AS PS,MIN(T1.AVG_MARKS) AS AVG_MARKS FROM ACA_SEMESTER_STD_COURSE T1 INNER JOIN MASTER_COURSE T2 ON T1.COURSE_CODE=T2.COURSE_CODE INNER JOIN ACA_SEMESTER_OFFER_STD T3 ON T3.ID=T1.SEMESTER_STUDENT_ID WHERE T3.STUDENT_ID=" + Itm.STUDENT_ID + " AND T1.YEAR='" + exam_year + "' AND T1.SEMESTER_ID=" + type21 + " GROUP BY T1.COURSE_CODE,T2.ORDER_BY ORDER BY T2.ORDER_BY ASC ").ToList();
                 var query2 = db.Database.SqlQuery<Tabulationsummery>(" SELECT CASE WHEN ROUND(SUM(T1.CREDIT_EARNED*T1.GRADE_POINT)) IS NULL THEN 0 ELSE ROUND(SUM(T1.CREDIT_EARNED*T1.GRADE_POINT)) END TPS,CASE WHEN ROUND(AVG(T1.GRADE_POINT), 2) IS NULL THEN 0 ELSE ROUND(AVG(T1.GRADE_POINT), 2) END AVG_POINT,CASE WHEN SUM(T1.CREDIT_EARNED) IS NULL THEN 0 ELSE SUM(T1.CREDIT_EARNED) END EC FROM ACA_SEMESTER_STD_COURSE T1 INNER JOIN ACA_SEMESTER_OFFER_STD T2 ON T2.ID=T1.SEMESTER_STUDENT_ID WHERE T2.STUDENT_ID=" + Itm.STUDENT_ID + " AND T1.YEAR='" + exam_year + "'  AND T2.SEMESTER_ID=" + type21).FirstOrDefault();
                 var avgGrade22 = query2.AVG_POINT;
                 var avgTPS22 = query2.TPS;
                 var avgEC22 = query2.EC;
 
-                var sstuds2 = db.Database.SqlQuery<Tabulationsummery>("SELECT T2.LETTER_GRADE AS GPL FROM GRADE_SHEET_DETAIL T2 WHERE " + avgGrade22 + ">=T2.MINIMUM_GRADE AND " + avgGrade22 + "<= T2.MAXIMUM_GRADE").FirstOrDefault();
-                var gpLetter2 = sstuds2.GPL;
+                var sstuds2 = db.Database.SqlQuery<Tabulationsummery>("SELECT T2.LETTER_GRADE AS GPL FROM GRADE_SHEET_DETAIL T2 WHERE {0}>=T2.MINIMUM_GRADE AND {0}<= T2.MAXIMUM_GRADE", avgGrade22).FirstOrDefault();
+                var gpLetter2 = sstuds2?.GPL;
 
                 var avgGrade = (avgTPS11 + avgTPS22) / 2;
                 var avgEC = (avgEC11 + avgEC22) / 2;
-                var avgYear = avgGrade / avgEC;
-                var avgyr = avgYear.ToString("F");
+                var avgYear = avgEC == 0 ? 0 : avgGrade / avgEC;
+                var avgyr = avgYear.ToString("F", System.Globalization.CultureInfo.InvariantCulture);
                 var gradeyr = db.Database.SqlQuery<Tabulationsummery>("SELECT T2.LETTER_GRADE AS GPL,T2.REMARKS FROM GRADE_SHEET_DETAIL T2 WHERE " + avgyr + ">=T2.MINIMUM_GRADE AND " + avgyr + "<= T2.MAXIMUM_GRADE").FirstOrDefault();
                 if (gradeyr != null)
                 {
@@ -122,15 +124,15 @@ namespace DRAVATRO.Controllers.Reports
             }
             var lstCoursHed1 = db.Database.SqlQuery<TabulationsheetModel>(" SELECT T1.ID,T1.COURSE_CODE,T1.COURSE_NAME,T1.COURSE_CREDIT,T1.COURSE_TYPE FROM MASTER_COURSE T1 WHERE T1.FACULTY_ID=" + faculty_id + " AND T1.DEPARTMENT_ID=" + dept_id + " AND T1.PROGRAM_ID=" + programe_id + " AND T1.LEVEL_ID=" + level_id + " AND T1.SEMESTER_ID="+type11+" AND T1.YEAR=" + exam_year + " ORDER BY T1.ORDER_BY ASC ").ToList();
             var lstCoursHed2 = db.Database.SqlQuery<TabulationsheetModel>(" SELECT T1.ID,T1.COURSE_CODE,T1.COURSE_NAME,T1.COURSE_CREDIT,T1.COURSE_TYPE FROM MASTER_COURSE T1 WHERE T1.FACULTY_ID=" + faculty_id + " AND T1.DEPARTMENT_ID=" + dept_id + " AND T1.PROGRAM_ID=" + programe_id + " AND T1.LEVEL_ID=" + level_id + " AND T1.SEMESTER_ID="+type21+" AND T1.YEAR=" + exam_year + " ORDER BY T1.ORDER_BY ASC").ToList();
-            var exam_committee = db.ACA_EXAM_COMMITTEE.Where(x => x.PROGRAM_ID == programe_id && x.YEAR == exam_year).FirstOrDefault();
+            var exam_committee = db.ACA_EXAM_COMMITTEE.Where(x => x.PROGRAM_ID == programe_id && x.YEAR == exam_year).FirstOrDefault() ?? new ACA_EXAM_COMMITTEE();
             var emply = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.COMMITTEE_HEAD).FirstOrDefault();
             var emply1 = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.MEMBER1).FirstOrDefault();
             var emply2 = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.MEMBER2).FirstOrDefault();
             var emply3 = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.MEMBER3).FirstOrDefault();
-            var emp = emply.EMPLOYEE_NAME;
-            var emp1 = emply1.EMPLOYEE_NAME;
-            var emp2 = emply2.EMPLOYEE_NAME;
-            var emp3 = emply3.EMPLOYEE_NAME;
+            var emp = emply?.EMPLOYEE_NAME;
+            var emp1 = emply1?.EMPLOYEE_NAME;
+            var emp2 = emply2?.EMPLOYEE_NAME;
+            var emp3 = emply3?.EMPLOYEE_NAME;
             var pr = new
             {
                 result = lstCoursHed1,

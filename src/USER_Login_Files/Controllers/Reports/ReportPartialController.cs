@@ -20,17 +20,17 @@ namespace DRAVATRO.Controllers.Reports
         [AllowAnonymous]
         public ActionResult ExamCommittee(int program_id, int semester_id, int exam_year)
         {   
-            var exam_committee = db.ACA_EXAM_COMMITTEE.Where(x => x.PROGRAM_ID == program_id && x.YEAR == exam_year).FirstOrDefault();
+            var exam_committee = db.ACA_EXAM_COMMITTEE.Where(x => x.PROGRAM_ID == program_id && x.YEAR == exam_year).FirstOrDefault() ?? new ACA_EXAM_COMMITTEE();
 
             var head_details = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.COMMITTEE_HEAD).FirstOrDefault();
             var member1_details = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.MEMBER1).FirstOrDefault();
             var member2_details = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.MEMBER2).FirstOrDefault();
             var member3_details = db.HR_PERSONALINFO.Where(x => x.EMPLOYEE_ID == exam_committee.MEMBER3).FirstOrDefault();
 
-            ViewBag.head_name = head_details.EMPLOYEE_NAME;
-            ViewBag.member1_name = member1_details.EMPLOYEE_NAME;
-            ViewBag.member2_name = member2_details.EMPLOYEE_NAME;
-            ViewBag.member3_name = member3_details.EMPLOYEE_NAME;
+            ViewBag.head_name = head_details?.EMPLOYEE_NAME;
+            ViewBag.member1_name = member1_details?.EMPLOYEE_NAME;
+            ViewBag.member2_name = member2_details?.EMPLOYEE_NAME;
+            ViewBag.member3_name = member3_details?.EMPLOYEE_NAME;
             return View();
         }
 
@@ -45,7 +45,7 @@ namespace DRAVATRO.Controllers.Reports
                    "LEFT JOIN MASTER_FACULTY T3 ON T2.FACULTY_ID = T3.ID " +
                    "LEFT JOIN MASTER_DEPARTMENT T4 ON T2.DEPARTMENT_ID = T4.ID " +
                    "LEFT JOIN MASTER_SEMESTER T5 ON T5.ID = " + semester_id + " " +
-                   "LEFT JOIN MASTER_LEVEL T6 ON T6.ID = T5.LEVEL_ID OR T6.ID=" + level_id + ""
+                   "LEFT JOIN MASTER_LEVEL T6 ON T6.ID = COALESCE(T5.LEVEL_ID, " + level_id + ")"
                    ).FirstOrDefault();
             ViewBag.uniname = data.UNIVERSITY_NAME;
             ViewBag.address = data.REPORT_ADDRESS;
@@ -55,6 +55,15 @@ namespace DRAVATRO.Controllers.Reports
             ViewBag.semester = data.LEVEL_NAME + " " + data.SEMESTER_NAME;
             ViewBag.exam_year = exam_year;
             return View();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                db.Dispose();
+            }
+            base.Dispose(disposing);
         }
     }
 }
