@@ -121,5 +121,14 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
                     x => (decimal?)x.FACULTY_ID == faculty_id && (decimal?)x.DEPARTMENT_ID == dept_id).ToList();
             return Json(list, JsonRequestBehavior.AllowGet);
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                db.Dispose();
+            }
+            base.Dispose(disposing);
+        }
     }
 }
