@@ -60,7 +60,7 @@ namespace DRAVATRO.Controllers.Reports
 
 
                 var single_student = db.Database.SqlQuery<DetailedMarkModel>(" SELECT T1.COURSE_CODE,T1.INTERNAL_MARKS,T1.FIRST_EXAMINER_MARKS,T1.SECOND_EXAMINER_MARKS,T1.THIRD_EXAMINER_MARKS,T1.TOTAL_MARKS,T1.GRADE_POINT,T1.LETTER_GRADE,T1.CREDIT_EARNED,(T1.CREDIT_EARNED*T1.GRADE_POINT) AS PS,T1.AVG_MARKS,T2.COURSE_TYPE FROM ACA_SEMESTER_STD_COURSE T1 INNER JOIN MASTER_COURSE T2 ON T1.COURSE_CODE=T2.COURSE_CODE WHERE T1.SEMESTER_STUDENT_ID={0} AND T2.FACULTY_ID = {1} AND T2.DEPARTMENT_ID = {2} AND T2.PROGRAM_ID = {3} AND T1.YEAR={4} ORDER BY T2.ORDER_BY ASC ", id, faculty_id, dept_id, programe_id, exam_year).ToList();
-                var packet = new p<string, List<DetailedMarkModel>>(x.STUDENT_ID, single_student);
+                var packet = new Tuple<string, List<DetailedMarkModel>>(x.STUDENT_ID, single_student);
                 student_army.Add(packet);
             }
             var required_course_list = db.Database.SqlQuery<DetailedMarkModel>(" SELECT T1.ID,T1.COURSE_CODE,T1.COURSE_NAME,T1.COURSE_CREDIT,T1.COURSE_TYPE FROM MASTER_COURSE T1 WHERE T1.FACULTY_ID={0} AND T1.DEPARTMENT_ID={1} AND T1.PROGRAM_ID={2} AND T1.SEMESTER_ID={3} AND T1.YEAR={4}", faculty_id, dept_id, programe_id, semester_id, exam_year).ToList().OrderBy(x => x.COURSE_CODE).ToList();
@@ -78,7 +78,7 @@ namespace DRAVATRO.Controllers.Reports
 
 
 
-            var packBall = new q<List<DetailedMarkModel>, ArrayList, string, string, string, string>(required_course_list, student_army, mHead, mMember1, mMember2, mMember3);
+            var packBall = new Tuple<List<DetailedMarkModel>, ArrayList, string, string, string, string>(required_course_list, student_army, mHead, mMember1, mMember2, mMember3);
             return Json(packBall, JsonRequestBehavior.AllowGet);
         }
 

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using DRAVATRO.Areas.ControllerSection.Models;
 
@@ -55,15 +54,5 @@ namespace DRAVATRO.Models.Reports
     {
         public IEnumerable<Tabulationsummery> Tabulationsummery { get; set; }
         public IEnumerable<TabulationsheetModel> TabulationsheetModel { get; set; }
-    }
-
-    public class p<T1, T2> : Tuple<T1, T2>
-    {
-        public p(T1 item1, T2 item2) : base(item1, item2) { }
-    }
-
-    public class q<T1, T2, T3, T4, T5, T6> : Tuple<T1, T2, T3, T4, T5, T6>
-    {
-        public q(T1 item1, T2 item2, T3 item3, T4 item4, T5 item5, T6 item6) : base(item1, item2, item3, item4, item5, item6) { }
     }
 }
