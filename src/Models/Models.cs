@@ -54,8 +54,4 @@ namespace DRAVATRO.Models
         public string SUB_TEACHER_2 { get; set; }
         public string SUB_TEACHER_3 { get; set; }
     }
-
-    public class ModeldbContext
-    {
-    }
 }

@@ -21,7 +21,6 @@ namespace DRAVATRO.Controllers.Hr
     public class HrpersonalinfoController : Controller
     {
         private IUMS.Entities.Entities db = new IUMS.Entities.Entities();
-        ModeldbContext db1 = new ModeldbContext();
 
         //
         // GET: /Hrpersonalinfo/
