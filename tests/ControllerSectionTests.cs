@@ -2,7 +2,7 @@ using System.Text.Json;
 
 namespace IUMS.Tests
 {
-    // Controller-section documents (J17-J22) over two students' compiled marks of both semesters of level 1 (exam year 2025)
+    // Controller-section documents over two students' compiled marks of both semesters of level 1 (exam year 2025)
     // and a third student's of its second semester only.
     public class ControllerSectionTests
     {

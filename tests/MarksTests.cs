@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 
 namespace IUMS.Tests
 {
-    // J9, J10, J12: examiners t4tex1..3 enter marks for two students of a course, committee head t4thead compiles them.
+    // Examiners t4tex1..3 enter marks for two students of a course, committee head t4thead compiles them.
     public class MarksTests
     {
         public MarksTests()
@@ -56,7 +56,7 @@ INSERT INTO ACA_SEMESTER_STD_COURSE (ID, SEMESTER_STUDENT_ID, COURSE_CODE, PROGR
         }
 
         [Fact]
-        public void J9_examiner_enters_marks_as_draft_then_final_exports_the_sheet_and_edits_and_deletes_a_row()
+        public void Examiner_enters_marks_as_draft_then_final_exports_the_sheet_and_edits_and_deletes_a_row()
         {
             Course(3600);
             var ex1 = Site.As("t4tex1");
@@ -118,7 +118,7 @@ INSERT INTO ACA_SEMESTER_STD_COURSE (ID, SEMESTER_STUDENT_ID, COURSE_CODE, PROGR
         }
 
         [Fact]
-        public void J10_committee_head_compiles_a_course_into_totals_graded_by_the_grade_scale()
+        public void Committee_head_compiles_a_course_into_totals_graded_by_the_grade_scale()
         {
             Course(3602, 2, 0, 25, 52, 60, 21, 30, 32);
             var head = Site.As("t4thead");
@@ -175,7 +175,7 @@ INSERT INTO ACA_SEMESTER_STD_COURSE (ID, SEMESTER_STUDENT_ID, COURSE_CODE, PROGR
         }
 
         [Fact]
-        public void J12_committee_head_compiles_supplementary_marks()
+        public void Committee_head_compiles_supplementary_marks()
         {
             Course(3604, 2, 1, 25, 52, 60, 21, 30, 32);
             var head = Site.As("t4thead");

@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 
 namespace IUMS.Tests
 {
-    // J2 MyProfile, J3 Hrpersonalinfo, J4 Stdpersonalinfo and the rules they rest on (logins, mails, duplicate checks).
+    // MyProfile, Hrpersonalinfo, Stdpersonalinfo and the rules they rest on (logins, mails, duplicate checks).
     public class ProfileStaffStudentTests
     {
         static void Fixture()
@@ -52,7 +52,7 @@ INSERT INTO ACADEMIC_STUDENT_PERSONAL (ID,STUDENT_ID,FULL_NAME,STATUS) VALUES (1
         }
 
         [Fact]
-        public void J2_MyProfile_shows_and_changes_own_profile()
+        public void MyProfile_shows_and_changes_own_profile()
         {
             Site.User("t1prof", 3, email: "t1prof@test.local");
             var s = Site.As("t1prof");
@@ -95,7 +95,7 @@ INSERT INTO ACADEMIC_STUDENT_PERSONAL (ID,STUDENT_ID,FULL_NAME,STATUS) VALUES (1
         }
 
         [Fact]
-        public void J3_Hrpersonalinfo_search_add_edit_delete_and_lookups()
+        public void Hrpersonalinfo_search_add_edit_delete_and_lookups()
         {
             Fixture();
             var s = Site.As("t1hr");
@@ -161,7 +161,7 @@ INSERT INTO ACADEMIC_STUDENT_PERSONAL (ID,STUDENT_ID,FULL_NAME,STATUS) VALUES (1
         }
 
         [Fact]
-        public void J4_Stdpersonalinfo_search_add_edit_delete_and_lookups()
+        public void Stdpersonalinfo_search_add_edit_delete_and_lookups()
         {
             Fixture();
             var s = Site.As("t1hr");

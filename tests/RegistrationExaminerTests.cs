@@ -5,7 +5,7 @@ namespace IUMS.Tests
     public class RegistrationExaminerTests
     {
         [Fact]
-        public void J7_registering_a_session_gives_each_student_an_offer_row_and_the_programmes_courses()
+        public void Registering_a_session_gives_each_student_an_offer_row_and_the_programmes_courses()
         {
             var site = Fixture();
             Assert.Contains("T3 Faculty", site.Get("/Stdreg/Create"));
@@ -39,7 +39,7 @@ namespace IUMS.Tests
         }
 
         [Fact]
-        public void J8_the_committee_head_assigns_examiners_to_the_committees_courses()
+        public void The_committee_head_assigns_examiners_to_the_committees_courses()
         {
             var site = Fixture();
             Assert.Contains("T3 Program", site.Get("/AssignExaminer/Create"));
@@ -70,7 +70,7 @@ namespace IUMS.Tests
         }
 
         [Fact]
-        public void J11_supplementary_examiners_are_kept_in_rows_of_their_own()
+        public void Supplementary_examiners_are_kept_in_rows_of_their_own()
         {
             var site = Fixture();
             const string sup = "/Supplementary/AssignSupExaminer";

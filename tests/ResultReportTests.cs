@@ -2,7 +2,7 @@ using System.Text.Json;
 
 namespace IUMS.Tests
 {
-    // J13-J16 and PdfViewer: result reports over compiled marks of two students, two courses in each semester of level 1.
+    // Result reports and PdfViewer over compiled marks of two students, two courses in each semester of level 1.
     public class ResultReportTests
     {
         const string Filter = "FACULTY_ID=4001&DEPARTMENT_ID=4001&PROGRAM_ID=4001";
