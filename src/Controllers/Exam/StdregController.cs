@@ -138,10 +138,10 @@ namespace DRAVATRO.Controllers.Exam
             string reg_status = Request["is_check[]"];
             string students = Request["STUDENT_ID[]"];
             int faculty_id_in = Convert.ToInt32(faculty_id);
-            aCA_SEMESTER_STD_COURSE.PROGRAM_ID = (decimal?)Convert.ToInt32(program_id);
-            aCA_SEMESTER_STD_COURSE.SEMESTER_ID = (decimal?)Convert.ToInt32(semester_id);
-            aCA_SEMESTER_STD_COURSE.YEAR = (decimal?)Convert.ToInt32(year);
-            aCA_SEMESTER_STD_COURSE.SESSION_ID = (decimal?)Convert.ToInt32(session_id);
+            aCA_SEMESTER_STD_COURSE.PROGRAM_ID = Convert.ToInt32(program_id);
+            aCA_SEMESTER_STD_COURSE.SEMESTER_ID = Convert.ToInt32(semester_id);
+            aCA_SEMESTER_STD_COURSE.YEAR = Convert.ToInt32(year);
+            aCA_SEMESTER_STD_COURSE.SESSION_ID = Convert.ToInt32(session_id);
             string[] reg_statuscode = reg_status.Split(',').ToArray();            
             string[] students_data = students.Split(',').ToArray();
             int count = students_data.Count();
@@ -166,7 +166,7 @@ namespace DRAVATRO.Controllers.Exam
                         sos.ID = default(decimal);
                         sos.SEMESTER_REGSTRATION_DATE = record_date;
                         sos.SESSION_ID = Convert.ToDecimal(Request["SESSION"]);
-                        sos.STATUS = (decimal)status_id;
+                        sos.STATUS = status_id;
                         sos.YEAR = year;
                         sos.SEMESTER_ID= Convert.ToDecimal(semester_id);
                         sos.SCHEDULE_ID = 1;
@@ -186,7 +186,7 @@ namespace DRAVATRO.Controllers.Exam
                     int reg_statusstatus = Convert.ToInt32(reg_statuscode[i].ToString().Trim());
                     if (reg_statusstatus == 1)
                     {
-                        List<MASTER_COURSE> cou = db.MASTER_COURSE.Where(x => x.FACULTY_ID == (decimal?)faculty_id_in && x.PROGRAM_ID == aCA_SEMESTER_STD_COURSE.PROGRAM_ID && x.SEMESTER_ID == aCA_SEMESTER_STD_COURSE.SEMESTER_ID && x.YEAR == aCA_SEMESTER_STD_COURSE.YEAR && x.DEPARTMENT_ID == (decimal?)dept_id).ToList();
+                        List<MASTER_COURSE> cou = db.MASTER_COURSE.Where(x => x.FACULTY_ID == faculty_id_in && x.PROGRAM_ID == aCA_SEMESTER_STD_COURSE.PROGRAM_ID && x.SEMESTER_ID == aCA_SEMESTER_STD_COURSE.SEMESTER_ID && x.YEAR == aCA_SEMESTER_STD_COURSE.YEAR && x.DEPARTMENT_ID == dept_id).ToList();
                         if (cou.Count > 0)
                         {
                             aCA_SEMESTER_STD_COURSE.SEMESTER_STUDENT_ID = reg_id; 
@@ -243,7 +243,7 @@ namespace DRAVATRO.Controllers.Exam
                                     aCA_SEMESTER_STD_COURSE.TOTAL_MARKS_SUPL = default(decimal);
                                     aCA_SEMESTER_STD_COURSE.SUPL_AVG_MARKS = default(decimal);
                                     aCA_SEMESTER_STD_COURSE.THIRD_SUPLI_NEED = default(decimal);
-                                    aCA_SEMESTER_STD_COURSE.CREDIT_ATTEMPED = (decimal?)Convert.ToInt32(cou1.COURSE_CREDIT);
+                                    aCA_SEMESTER_STD_COURSE.CREDIT_ATTEMPED = Convert.ToInt32(cou1.COURSE_CREDIT);
                                     db.ACA_SEMESTER_STD_COURSE.Add(aCA_SEMESTER_STD_COURSE);
                                     db.SaveChanges();
                                     db.Entry(aCA_SEMESTER_STD_COURSE).State = EntityState.Detached;

@@ -285,7 +285,7 @@ namespace DRAVATRO.Controllers.Master
             var aca_session = new SelectList(db.MASTER_APPLICANT_SESSION.ToList(), "ID", "APPLICANT_SESSION").OrderByDescending(x => x.Value);
             ViewData["aca_session"] = aca_session;
 
-            var level_id = new SelectList(db.MASTER_LEVEL.ToList(), "ID", "LEVEL_NAME", mastercourse != null ? (object)mastercourse.LEVEL_ID : null).OrderBy(x => x.Text);
+            var level_id = new SelectList(db.MASTER_LEVEL.ToList(), "ID", "LEVEL_NAME", mastercourse != null ? mastercourse.LEVEL_ID : null).OrderBy(x => x.Text);
             ViewData["level_id"] = level_id;
 
 

@@ -29,7 +29,7 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
             ViewData["faculty_list"] = faculty_list;
 
             SelectList dept_list = new SelectList(
-                db.MASTER_DEPARTMENT.ToList().Where(x => (decimal?)x.FACULTY_ID == faculty_id), "ID", "DEPARTMENT_NAME", dept_id);
+                db.MASTER_DEPARTMENT.ToList().Where(x => x.FACULTY_ID == faculty_id), "ID", "DEPARTMENT_NAME", dept_id);
             ViewData["dept_list"] = dept_list;
 
             SelectList semester_list = new SelectList(
@@ -38,7 +38,7 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
 
             SelectList program_list = new SelectList(
                 db.MASTER_ACADEMIC_PROGRAM.ToList().Where(
-                    x => (decimal?)x.FACULTY_ID == faculty_id && (decimal?)x.DEPARTMENT_ID == dept_id), "ID", "PROGRAM_NAME", program_id);
+                    x => x.FACULTY_ID == faculty_id && x.DEPARTMENT_ID == dept_id), "ID", "PROGRAM_NAME", program_id);
             ViewData["program_list"] = program_list;
 
             SelectList acyear_list = new SelectList(db.MASTER_LEVEL.ToList(), "ID", "LEVEL_NAME");
@@ -109,7 +109,7 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
         {
             int faculty_id = Convert.ToInt32(Request["FACULTY_ID"]);
 
-            var list = db.MASTER_DEPARTMENT.Where(x => (decimal?)x.FACULTY_ID == faculty_id).ToList();
+            var list = db.MASTER_DEPARTMENT.Where(x => x.FACULTY_ID == faculty_id).ToList();
             return Json(list, JsonRequestBehavior.AllowGet);
         }
         public JsonResult get_programme()
@@ -118,7 +118,7 @@ namespace DRAVATRO.Areas.ControllerSection.Controllers
                 dept_id = Convert.ToInt32(Request["DEPARTMENT_ID"]);
 
             var list = db.MASTER_ACADEMIC_PROGRAM.Where(
-                    x => (decimal?)x.FACULTY_ID == faculty_id && (decimal?)x.DEPARTMENT_ID == dept_id).ToList();
+                    x => x.FACULTY_ID == faculty_id && x.DEPARTMENT_ID == dept_id).ToList();
             return Json(list, JsonRequestBehavior.AllowGet);
         }
 

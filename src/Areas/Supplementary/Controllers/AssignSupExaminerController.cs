@@ -177,7 +177,7 @@ namespace DRAVATRO.Areas.Supplementary.Controllers
             string[] sn = _id.Split(",".ToArray());
             string[] sc = courseCode.Split(",".ToArray());
 
-            aCA_TEACHER_ASSIGN_TEMP.YEAR = (decimal)year;
+            aCA_TEACHER_ASSIGN_TEMP.YEAR = year;
             aCA_TEACHER_ASSIGN_TEMP.DEPARTMENT_ID = dept_id;
             aCA_TEACHER_ASSIGN_TEMP.SECTION_ID = program_id;
             int rowSize = tm.Count();
@@ -211,7 +211,7 @@ namespace DRAVATRO.Areas.Supplementary.Controllers
                     
 
                     aCA_TEACHER_ASSIGN_TEMP.DEPARTMENT_ID = dept_id;
-                    aCA_TEACHER_ASSIGN_TEMP.YEAR = (decimal)year;
+                    aCA_TEACHER_ASSIGN_TEMP.YEAR = year;
 
                     var dupli = db.MASTER_SECTION_COURSE.Where(x => x.COURSE_CODE == aCA_TEACHER_ASSIGN_TEMP.COURSE_CODE && x.YEAR == year && x.IS_SUPPLE==1).FirstOrDefault();
                     if (dupli != null)
