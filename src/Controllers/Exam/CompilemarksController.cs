@@ -17,8 +17,7 @@ namespace DRAVATRO.Controllers.Exam
         private Entities db = new Entities();
         public ActionResult Index(int? i)
         {
-            var cst = new { username = "", faculty_id = 0, dept_id = 0, program_id = 0 };
-            cst = new { username = Session["username"].ToString(), faculty_id = Convert.ToInt32(Session["faculty_id"]), dept_id = Convert.ToInt32(Session["dept_id"]), program_id = Convert.ToInt32(Session["program_id"]) };
+            var cst = new { username = Session["username"].ToString(), faculty_id = Convert.ToInt32(Session["faculty_id"]), dept_id = Convert.ToInt32(Session["dept_id"]), program_id = Convert.ToInt32(Session["program_id"]) };
 
             int id = Convert.ToInt32(Session["userid"]);
 
@@ -67,8 +66,7 @@ namespace DRAVATRO.Controllers.Exam
 
         public ActionResult Create(int? id)
         {
-            var cst = new { username = "", userid = 0, faculty_id = 0, dept_id = 0, program_id = 0 };
-            cst = new { username = Session["username"].ToString(), userid = Convert.ToInt32(Session["userid"]), faculty_id = Convert.ToInt32(Session["faculty_id"]), dept_id = Convert.ToInt32(Session["dept_id"]), program_id = Convert.ToInt32(Session["program_id"]) };
+            var cst = new { username = Session["username"].ToString(), userid = Convert.ToInt32(Session["userid"]), faculty_id = Convert.ToInt32(Session["faculty_id"]), dept_id = Convert.ToInt32(Session["dept_id"]), program_id = Convert.ToInt32(Session["program_id"]) };
             id = Convert.ToInt32(id);
             ViewBag.examinar_no = 1;
             string course_code = "";
@@ -187,8 +185,7 @@ namespace DRAVATRO.Controllers.Exam
 
         public JsonResult get_courses(MASTER_COURSE mASTER_COURSE,int id=0)
         {
-            var cst = new { username="" };
-            cst = new { username = Session["username"].ToString()};
+            var cst = new { username = Session["username"].ToString()};
 
             int faculty_id = Convert.ToInt32(Request["FACULTY_ID"]);
             int dept_id = Convert.ToInt32(Request["DEPARTMENT_ID"]);
@@ -219,8 +216,7 @@ namespace DRAVATRO.Controllers.Exam
 
         public JsonResult get_dept()
         {
-            var cst = new { faculty_id = 0 };
-            cst = new { faculty_id = Convert.ToInt32(Request["FACULTY_ID"]) };
+            var cst = new { faculty_id = Convert.ToInt32(Request["FACULTY_ID"]) };
 
             List<MASTER_DEPARTMENT> dept_list = db.MASTER_DEPARTMENT.Where(x => x.FACULTY_ID == cst.faculty_id).ToList();
             return Json(dept_list, JsonRequestBehavior.AllowGet);
@@ -228,8 +224,7 @@ namespace DRAVATRO.Controllers.Exam
 
         public JsonResult get_programme()
         {
-            var cst = new { faculty_id = 0, dept_id = 0 };
-            cst = new { faculty_id = Convert.ToInt32(Request["FACULTY_ID"]), dept_id = Convert.ToInt32(Request["DEPARTMENT_ID"]) };
+            var cst = new { faculty_id = Convert.ToInt32(Request["FACULTY_ID"]), dept_id = Convert.ToInt32(Request["DEPARTMENT_ID"]) };
 
             List<MASTER_ACADEMIC_PROGRAM> programme_list = db.MASTER_ACADEMIC_PROGRAM.Where(x => x.FACULTY_ID == cst.faculty_id && x.DEPARTMENT_ID == cst.dept_id).ToList();
             return Json(programme_list, JsonRequestBehavior.AllowGet);

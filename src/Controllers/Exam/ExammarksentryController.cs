@@ -515,7 +515,6 @@ namespace DRAVATRO.Controllers.Exam
         {
 
             var user_name = Session["username"].ToString();
-            int third_need = 0;
             int examiner_no = 0;
             int examinar_qty = 0;
 
@@ -548,7 +547,6 @@ namespace DRAVATRO.Controllers.Exam
                 }
                 else if (ExamDetails.SUB_TEACHER_2 == user_name)
                 {
-                    third_need = 1;
                     examiner_no = 3;
                     examinar_qty = 2;
                     is_final = ExamDetails.IS_FINAL_THIRD_EXAMINER;

@@ -127,7 +127,6 @@ namespace DRAVATRO.Controllers.Exam
         [ValidateAntiForgeryToken]
         public JsonResult Create([Bind(Include = "ID,SEMESTER_STUDENT_ID,COURSE_REGISTRATION_DATE,PROGRAM_ID,SEMESTER_ID,YEAR,SESSION_ID,COURSE_CODE")] ACA_SEMESTER_STD_COURSE aCA_SEMESTER_STD_COURSE)
         {
-            decimal ds;
             int status_id = 1;
             string program_id = Request["PROGRAM"];
             string faculty_id = Request["FACULTY"];
@@ -157,12 +156,6 @@ namespace DRAVATRO.Controllers.Exam
                     ACA_SEMESTER_OFFER_STD sos_exist = db.ACA_SEMESTER_OFFER_STD.Where(x => x.STUDENT_ID == sos.STUDENT_ID && x.SEMESTER_ID == aCA_SEMESTER_STD_COURSE.SEMESTER_ID).FirstOrDefault();
                     if (sos_exist == null)
                     {
-                        var regID = db.ACA_SEMESTER_OFFER_STD.Max(x => (decimal?)x.ID);
-                        ds = 1;
-                        if (regID != null)
-                        {
-                            ds = Convert.ToDecimal( regID) + 1;
-                        }
                         sos.ID = default(decimal);
                         sos.SEMESTER_REGSTRATION_DATE = record_date;
                         sos.SESSION_ID = Convert.ToDecimal(Request["SESSION"]);
@@ -196,12 +189,6 @@ namespace DRAVATRO.Controllers.Exam
 
                                 ACA_SEMESTER_STD_COURSE st_sem = db.ACA_SEMESTER_STD_COURSE.Where(x => x.COURSE_CODE == aCA_SEMESTER_STD_COURSE.COURSE_CODE && x.SEMESTER_STUDENT_ID ==aCA_SEMESTER_STD_COURSE.SEMESTER_STUDENT_ID).FirstOrDefault(); 
                                 if (st_sem == null) { 
-                                var mcrID = db.ACA_SEMESTER_STD_COURSE.Max(x => (decimal?)x.ID);
-                                    decimal dsa = 1;
-                                    if (mcrID != null)
-                                    {
-                                        dsa = Convert.ToDecimal(mcrID) + 1;
-                                    }
                                     aCA_SEMESTER_STD_COURSE.ID = default(decimal);
                                     aCA_SEMESTER_STD_COURSE.IS_FINAL = default(decimal);
                                     aCA_SEMESTER_STD_COURSE.IS_FINAL_FIRST_EXAMINER = default(decimal);

@@ -72,7 +72,6 @@ namespace DRAVATRO.Areas.Myprofile.Controllers
         public JsonResult change_profile(USER uSER)
 
         {
-            USER user;
 
             int id = Convert.ToInt32(Session["userid"].ToString());
 
